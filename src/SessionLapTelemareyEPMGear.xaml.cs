@@ -6,12 +6,9 @@ using LiveCharts.Wpf;
 using LiveCharts;
 using LiveCharts.Defaults;
 using static TeamTelemetry_F1_2022.MainWindow;
-using TeamTelemetry_F1_2022.External_Classes;
 using System.Linq;
 using Microsoft.Win32;
-using TeamTelemetry_F1_2022.Properties;
 using TeamTelemetry_F1_2022.Classes;
-using static TeamTelemetry_F1_2022.AdministrationHokkaido;
 
 namespace TeamTelemetry_F1_2022
 {

@@ -82,16 +82,16 @@ namespace TeamTelemetry_F1_2022
                 for (int i = 0; i < 56; i++)
                 {
                     // Only samples of type 10 go into the first chart pair. At most 9 are taken,
-                    // matching the 9 icon slots and the 9 LabelsX entries written.
+                    // matching the 9 icon slots and the 9 LabelsRaceWeather entries written.
                     if (MainWindow.m_weatherForecastSample[i].m_sessionType == 10)
                         if (iTemp < 9)
                         {
                             ((IList)SeriesCollectionRacePrepWeatherInfo1[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
                             ((IList)SeriesCollectionRacePrepWeatherInfo1[1].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
                             ((IList)SeriesCollectionRacePrepWeatherInfo2[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
-                            LabelsX[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
+                            LabelsRaceWeather[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
                             iTemp++;
-                            // This clamps iTemp at 9, so it never goes past the last LabelsX index
+                            // This clamps iTemp at 9, so it never goes past the last label index
                             // or the icon count used below.
                             if (iTemp >= 9)
                                 iTemp = 9;
@@ -221,9 +221,9 @@ namespace TeamTelemetry_F1_2022
                             ((IList)SeriesCollectionRace2PrepWeatherInfo1[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
                             ((IList)SeriesCollectionRace2PrepWeatherInfo1[1].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
                             ((IList)SeriesCollectionRace2PrepWeatherInfo2[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
-                            // LabelsX is shared with the first pass. Any index written here
-                            // replaces the first pass's time offset at that position.
-                            LabelsX[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
+                            // The second chart pair has its own labels, so the first pass's
+                            // offsets and the histograms' LabelsX stay as they are.
+                            LabelsRace2Weather[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
                             iTemp++;
                             if (iTemp >= 9)
                                 iTemp = 9;

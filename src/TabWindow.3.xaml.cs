@@ -13,7 +13,6 @@ using System.Media;
 using System.Windows.Input;
 using System.Data.Entity;
 using System.Windows.Media;
-using LiveCharts.Helpers;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Pen = System.Drawing.Pen;

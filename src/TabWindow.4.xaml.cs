@@ -34,9 +34,9 @@ namespace TeamTelemetry_F1_2022
         /// Rebuilds chart 1 for the view in telemetryScenariosSelection1 (0 suspension, 1 surface
         /// temp, 2 inner temp, 3 brake temp, 4 wheel slip, 5 wheel speed, 6 lap time, 7 tyre
         /// pressure). Series 0..3 always hold RL, RR, FL, FR in that order. Samples run from index
-        /// 1 to distance-1, so index 0 is never plotted or counted, yet every average divides by
-        /// distance, not distance-1. With distance = 5 and all four wheels at 90, the sum is 4*4*90
-        /// = 1440 and the average is 1440/5/4 = 72, not 90.
+        /// 1 to distance-1, so index 0 is never plotted or counted, and every average and share
+        /// divides by that count, distance-1. With distance = 5 and all four wheels at 90, the sum
+        /// is 4*4*90 = 1440 and the average is 1440/4/4 = 90.
         /// </summary>
         public void updateDiagram1()
         {
@@ -106,7 +106,7 @@ namespace TeamTelemetry_F1_2022
                     if (mR_susFR[i] > 0) { suspMin = Math.Min(suspMin, mR_susFR[i]); }
                 }
 
-                suspAvg = (suspAgg / distance / 4);
+                suspAvg = (suspAgg / (distance - 1) / 4);
                 lbDiagr1_Avg.Content = "Suspension Avg: " + suspAvg.ToString("0.0") + " mm";
                 lbDiagr1_Min.Content = "Suspension Min: " + suspMin.ToString("0.0") + " mm";
                 lbDiagr1_Max.Content = "Suspension Max: " + suspMax.ToString("0.0") + " mm";
@@ -149,12 +149,12 @@ namespace TeamTelemetry_F1_2022
                     
                 }
                 
-                tyreSurTAvg = (tyreSurTAgg / distance / 4);
-                // Share of all wheel samples above 100 °C. With distance = 100 and 40 hits this
-                // gives 40/100/4*100 = 10 %. The divisor includes index 0 and zero readings, so
-                // the share is read against every wheel sample rather than only the counted ones.
-                tyreSurTAbove100 = (tyreSurTAbove100 / distance / 4) * 100;
-                tyreSurTBelow80 = (tyreSurTBelow80 / distance / 4) * 100;
+                tyreSurTAvg = (tyreSurTAgg / (distance - 1) / 4);
+                // Share of all wheel samples above 100 °C. With distance = 101 and 40 hits this
+                // gives 40/100/4*100 = 10 %. The divisor counts every summed sample, zero readings
+                // included, so the share is read against every wheel sample.
+                tyreSurTAbove100 = (tyreSurTAbove100 / (distance - 1) / 4) * 100;
+                tyreSurTBelow80 = (tyreSurTBelow80 / (distance - 1) / 4) * 100;
                 lbDiagr1_Avg.Content = "Temperature Avg: " + tyreSurTAvg.ToString("0.0") + " °C";
                 lbDiagr1_Min.Content = "Temperature Min: " + tyreSurTMin.ToString("0.0") + " °C";
                 lbDiagr1_Max.Content = "Temperature Max: " + tyreSurTMax.ToString("0.0") + " °C";
@@ -194,9 +194,9 @@ namespace TeamTelemetry_F1_2022
                     if (mR_tempInnerFR[i] > 100) { tyreInnerTAbove100++; }
                     
                 }
-                tyreInnerTAvg = (tyreInnerTAgg / distance / 4);
-                tyreInnerTAbove100 = (tyreInnerTAbove100 / distance / 4) * 100;
-                tyreInnerTBelow80 = (tyreInnerTBelow80 / distance / 4) * 100;
+                tyreInnerTAvg = (tyreInnerTAgg / (distance - 1) / 4);
+                tyreInnerTAbove100 = (tyreInnerTAbove100 / (distance - 1) / 4) * 100;
+                tyreInnerTBelow80 = (tyreInnerTBelow80 / (distance - 1) / 4) * 100;
                 lbDiagr1_Avg.Content = "Temperature Avg: " + tyreInnerTAvg.ToString("0.0") + " °C";
                 lbDiagr1_Min.Content = "Temperature Min: " + tyreInnerTMin.ToString("0.0") + " °C";
                 lbDiagr1_Max.Content = "Temperature Max: " + tyreInnerTMax.ToString("0.0") + " °C";
@@ -237,7 +237,7 @@ namespace TeamTelemetry_F1_2022
                     if (mR_brakeFR[i] > 0) { brakeMin = Math.Min(brakeMin, mR_brakeFR[i]); }
                 }
 
-                brakeAvg = (brakeAgg / distance / 4);
+                brakeAvg = (brakeAgg / (distance - 1) / 4);
                 lbDiagr1_Avg.Content = "Temperature Avg: " + brakeAvg.ToString("0.0") + " °C";
                 lbDiagr1_Min.Content = "Temperature Min: " + brakeMin.ToString("0.0") + " °C";
                 lbDiagr1_Max.Content = "Temperature Max: " + brakeMax.ToString("0.0") + " °C";
@@ -301,7 +301,7 @@ namespace TeamTelemetry_F1_2022
                 lb_Telemetry1_label1.Content = "Wheel Slip Brake Front: " + brakeWSFront.ToString("0.0") + " %";
                 lb_Telemetry1_label2.Content = "Wheel Slip Brake Rear: " + brakeWSRear.ToString("0.0") + " %";
 
-                brakeAvg = (brakeAgg / distance / 4);
+                brakeAvg = (brakeAgg / (distance - 1) / 4);
                 lbDiagr1_Avg.Content = "Wheel Slip Avg: " + brakeAvg.ToString("0.0");
                 lbDiagr1_Min.Content = "Wheel Slip Min: " + brakeMin.ToString("0.0");
                 lbDiagr1_Max.Content = "Wheel Slip Max: " + brakeMax.ToString("0.0");
@@ -343,7 +343,7 @@ namespace TeamTelemetry_F1_2022
                     if (mR_wheelSpeedFR[i] > 0) { suspMin = Math.Min(suspMin, mR_wheelSpeedFR[i]); }
                 }
 
-                suspAvg = (suspAgg / distance / 4);
+                suspAvg = (suspAgg / (distance - 1) / 4);
                 lbDiagr1_Avg.Content = "Wheel Speed Avg: " + suspAvg.ToString("0.0");
                 lbDiagr1_Min.Content = "Wheel Speed Min: " + suspMin.ToString("0.0");
                 lbDiagr1_Max.Content = "Wheel Speed Max: " + suspMax.ToString("0.0");
@@ -421,9 +421,9 @@ namespace TeamTelemetry_F1_2022
                     
                 }
 
-                tyreSurTAvg = (tyreSurTAgg / distance / 4);
-                tyreSurTAbove100 = (tyreSurTAbove100 / distance / 4) * 100;
-                tyreSurTBelow80 = (tyreSurTBelow80 / distance / 4) * 100;
+                tyreSurTAvg = (tyreSurTAgg / (distance - 1) / 4);
+                tyreSurTAbove100 = (tyreSurTAbove100 / (distance - 1) / 4) * 100;
+                tyreSurTBelow80 = (tyreSurTBelow80 / (distance - 1) / 4) * 100;
                 lbDiagr1_Avg.Content = "Pressure Avg: " + tyreSurTAvg.ToString("0.0") + " PSI";
                 lbDiagr1_Min.Content = "Pressure Min: " + tyreSurTMin.ToString("0.0") + " PSI";
                 lbDiagr1_Max.Content = "Pressure Max: " + tyreSurTMax.ToString("0.0") + " PSI";

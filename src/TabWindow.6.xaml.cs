@@ -280,10 +280,8 @@ namespace TeamTelemetry_F1_2022
                         int driverPoints = MainWindow.sqlite_datareader.GetInt16(35);
                         int driverOvertakes = MainWindow.sqlite_datareader.GetInt16(39);
 
-                        // The column is read as seconds but added to the value the label shows as
-                        // kilometres.
-                        int driverTimeWasLeading = MainWindow.sqlite_datareader.GetInt16(40); //in Sekunden
-                        leadershipLengthDistance += driverTimeWasLeading;
+                        // Distance led in metres; the label shows the sum in kilometres.
+                        leadershipLengthDistance += MainWindow.sqlite_datareader.GetInt32(40); //in Metern
 
                         int driverLapsWasLeading = MainWindow.sqlite_datareader.GetInt16(41);
                         leadershipLaps += driverLapsWasLeading;
@@ -444,7 +442,7 @@ namespace TeamTelemetry_F1_2022
             lb_Disqualifications.Content = "Disqualifications: " + numDQ.ToString("0");
             lb_PenSum.Content = "Penalty time accumulated: " + sumPenaltyTime.ToString("0");
             lb_LapsDriven.Content = "Laps Driven: " + sumLapsDriven.ToString("0");
-            lb_LeadershipDistance.Content = "Leadership Mileage: " + leadershipLengthDistance.ToString("0") + " km";
+            lb_LeadershipDistance.Content = "Leadership Mileage: " + (leadershipLengthDistance / 1000d).ToString("0.0") + " km";
             lb_LeadershipLaps.Content = "Leadership Laps: " + leadershipLaps.ToString("0") + " laps";
             lb_StartReaction.Content = "Start Reaction Avg: " + avgStartReaction.ToString("0.00") + " s";
         }
@@ -485,13 +483,12 @@ namespace TeamTelemetry_F1_2022
         private void Cmd_TelemetryScenario1(object sender, RoutedEventArgs e)
         {
             (sender as ComboBox).ItemsSource = telemetryScenarios1;
-            cmd_TelemetryScenario1.SelectedItem = telemetryScenariosSelection1;
+            cmd_TelemetryScenario1.SelectedIndex = telemetryScenariosSelection1;
         }
 
         private void Cmd_TelemetryScenario1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The stored selection is an index. The loaded handler assigns it to SelectedItem, so
-            // it only restores correctly when the list items themselves are those index values.
+            // The stored selection is an index, which the loaded handler restores with SelectedIndex.
             telemetryScenariosSelection1 = cmd_TelemetryScenario1.SelectedIndex;
             updateDiagram1();
         }
@@ -515,7 +512,7 @@ namespace TeamTelemetry_F1_2022
         private void Cmd_TelemetryScenario2(object sender, RoutedEventArgs e)
         {
             (sender as ComboBox).ItemsSource = telemetryScenarios2;
-            cmd_TelemetryScenario2.SelectedItem = telemetryScenariosSelection2;
+            cmd_TelemetryScenario2.SelectedIndex = telemetryScenariosSelection2;
         }
 
         private void Cmd_TelemetryScenario2_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -527,7 +524,7 @@ namespace TeamTelemetry_F1_2022
         private void Cmd_TelemetryScenario3(object sender, RoutedEventArgs e)
         {
             (sender as ComboBox).ItemsSource = telemetryScenarios3;
-            cmd_TelemetryScenario3.SelectedItem = telemetryScenariosSelection3;
+            cmd_TelemetryScenario3.SelectedIndex = telemetryScenariosSelection3;
         }
 
         private void Cmd_TelemetryScenario3_SelectionChanged(object sender, SelectionChangedEventArgs e)

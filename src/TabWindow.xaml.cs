@@ -23,7 +23,6 @@ using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using static TeamTelemetry_F1_2022.DashboardWindow;
 using DataGrid = System.Windows.Controls.DataGrid;
 using DataGridRow = System.Windows.Controls.DataGridRow;
 using MessageBox = System.Windows.MessageBox;

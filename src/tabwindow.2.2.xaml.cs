@@ -95,7 +95,7 @@ namespace TeamTelemetry_F1_2022
         // Rival Selection 
         private void Cmd_RivalSelection_Loaded(object sender, RoutedEventArgs e)
         {
-            cmd_RivalSelection.SelectedItem = 0;
+            cmd_RivalSelection.SelectedIndex = 0;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace TeamTelemetry_F1_2022
         private void Cmd_RivalLapSelection_Loaded(object sender, RoutedEventArgs e)
         {
             (sender as ComboBox).ItemsSource = rivalLapSelection;
-            cmd_RivalLapSelection.SelectedItem = 0;
+            cmd_RivalLapSelection.SelectedIndex = 0;
         }
 
         private void cmd_RivalSelection_Loaded_1(object sender, RoutedEventArgs e)

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using MySqlConnector;
+
+namespace TeamTelemetry_F1_2022.Classes
+{
+    /// <summary>
+    /// The team server's SQL (tables of stubs/tt_server.sql): sign-in, users, lap times and
+    /// multiplayer names. Every call opens its own connection from the given connection string.
+    /// </summary>
+    public class TeamServer
+    {
+        private readonly string connString;
+
+        public TeamServer(string connString)
+        {
+            this.connString = connString;
+        }
+
+        //1 = the server knows this id with this key, 2 = timeout, 0 = wrong key or no connection
+        public int CheckUserPW(int ttId, string ttKey)
+        {
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand("SELECT COUNT(*) FROM Users WHERE ttId = @ttId AND ttKey = @ttKey;", conn);
+                    cmd.Parameters.AddWithValue("@ttId", ttId);
+                    cmd.Parameters.AddWithValue("@ttKey", ttKey);
+                    return Convert.ToInt64(cmd.ExecuteScalar()) == 1 ? 1 : 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("checkUserPW: " + ex.Message);
+                return IsTimeout(ex) ? 2 : 0;
+            }
+        }
+
+        private static bool IsTimeout(Exception? ex)
+        {
+            for (; ex != null; ex = ex.InnerException)
+            {
+                if (ex is TimeoutException || ex is OperationCanceledException) return true;
+                if (ex is MySqlException m && m.ErrorCode == MySqlErrorCode.CommandTimeoutExpired) return true;
+                if (ex is System.Net.Sockets.SocketException s && s.SocketErrorCode == System.Net.Sockets.SocketError.TimedOut) return true;
+                if (ex.Message.Contains("Timeout", StringComparison.OrdinalIgnoreCase)) return true;
+            }
+            return false;
+        }
+
+        //The users the friends list offers (empty on no connection)
+        public List<int> GetUserList()
+        {
+            List<int> ids = new List<int>();
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand("SELECT ttId FROM Users ORDER BY ttId;", conn);
+                    using (MySqlDataReader reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetInt64(0)));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("GetUserList: " + ex.Message);
+            }
+            return ids;
+        }
+
+        //Records the signed-in start on the user's row
+        public bool CheckUserStatus(int ttId, string appVersion)
+        {
+            return Execute("UPDATE Users SET lastStart = NOW(), appVersion = @appVersion WHERE ttId = @ttId;",
+                ("@ttId", ttId), ("@appVersion", appVersion)) == 1;
+        }
+
+        //A random key for a new user
+        public static string NewKey()
+        {
+            return Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+        }
+
+        //Creates the user: the server issues the id (AUTO_INCREMENT). 0 on no connection.
+        public int CreateUser(string ttKey)
+        {
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand("INSERT INTO Users (ttKey, dateCreated) VALUES (@ttKey, NOW());", conn);
+                    cmd.Parameters.AddWithValue("@ttKey", ttKey);
+                    cmd.ExecuteNonQuery();
+                    return (int)cmd.LastInsertedId;
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("CreateUser: " + ex.Message);
+                return 0;
+            }
+        }
+
+        //The player's bests of a session; the hall-of-fame upload marks the row, the online upload keeps it current
+        public bool UploadLap(int ttId, ulong sessionUID, int trackId, double lapTime, double s1, double s2, double s3, bool hallOfFame)
+        {
+            return Execute("INSERT INTO LapTimes (ttId, sessionUID, trackId, lapTime, s1, s2, s3, hallOfFame, dateEntered) " +
+                           "VALUES (@ttId, @sessionUID, @trackId, @lapTime, @s1, @s2, @s3, @hall, NOW()) " +
+                           "ON DUPLICATE KEY UPDATE trackId = VALUES(trackId), lapTime = VALUES(lapTime), s1 = VALUES(s1), s2 = VALUES(s2), s3 = VALUES(s3), " +
+                           "hallOfFame = GREATEST(hallOfFame, VALUES(hallOfFame)), dateEntered = NOW();",
+                ("@ttId", ttId), ("@sessionUID", sessionUID), ("@trackId", trackId), ("@lapTime", lapTime),
+                ("@s1", s1), ("@s2", s2), ("@s3", s3), ("@hall", hallOfFame ? 1 : 0)) > 0;
+        }
+
+        //Best lap of the friends (comma-separated ttIds) at a track: lap, s1, s2, s3 in seconds, or null
+        public double[]? FriendBest(int trackId, string friendIds)
+        {
+            List<int> ids = friendIds.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(x => int.TryParse(x, out int id) ? id : 0).Where(id => id > 0).Distinct().ToList();
+            if (ids.Count == 0) return null;
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand("SELECT lapTime, s1, s2, s3 FROM LapTimes WHERE trackId = @trackId AND ttId IN (" +
+                        string.Join(",", ids.Select((id, i) => "@f" + i)) + ") AND lapTime > 0 ORDER BY lapTime LIMIT 1;", conn);
+                    cmd.Parameters.AddWithValue("@trackId", trackId);
+                    for (int i = 0; i < ids.Count; i++) cmd.Parameters.AddWithValue("@f" + i, ids[i]);
+                    using (MySqlDataReader reader = cmd.ExecuteReader())
+                    {
+                        if (!reader.Read()) return null;
+                        return new double[] { reader.GetDouble(0), reader.GetDouble(1), reader.GetDouble(2), reader.GetDouble(3) };
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("FriendBest: " + ex.Message);
+                return null;
+            }
+        }
+
+        //The slot names (short and long) under a session ID; replaces what was there
+        public bool UploadNames(string sessionId, string[] names, string[] namesLong, int ttId)
+        {
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    using (MySqlTransaction tr = conn.BeginTransaction())
+                    {
+                        MySqlCommand del = new MySqlCommand("DELETE FROM MultiplayerNames WHERE sessionId = @sessionId;", conn, tr);
+                        del.Parameters.AddWithValue("@sessionId", sessionId);
+                        del.ExecuteNonQuery();
+                        for (int i = 0; i < names.Length && i < 22; i++)
+                        {
+                            MySqlCommand cmd = new MySqlCommand("INSERT INTO MultiplayerNames (sessionId, slot, name, nameLong, ttId, dateEntered) " +
+                                "VALUES (@sessionId, @slot, @name, @nameLong, @ttId, NOW());", conn, tr);
+                            cmd.Parameters.AddWithValue("@sessionId", sessionId);
+                            cmd.Parameters.AddWithValue("@slot", i);
+                            cmd.Parameters.AddWithValue("@name", names[i] ?? "");
+                            cmd.Parameters.AddWithValue("@nameLong", i < namesLong.Length ? namesLong[i] ?? "" : "");
+                            cmd.Parameters.AddWithValue("@ttId", ttId);
+                            cmd.ExecuteNonQuery();
+                        }
+                        tr.Commit();
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("UploadNames: " + ex.Message);
+                return false;
+            }
+        }
+
+        //Fills the slots stored under a session ID; false when none are stored or no connection
+        public bool FetchNames(string sessionId, string[] names, string[] namesLong)
+        {
+            bool found = false;
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand("SELECT slot, name, nameLong FROM MultiplayerNames WHERE sessionId = @sessionId;", conn);
+                    cmd.Parameters.AddWithValue("@sessionId", sessionId);
+                    using (MySqlDataReader reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            int slot = reader.GetInt32(0);
+                            if (slot < 0 || slot >= names.Length) continue;
+                            names[slot] = reader.GetString(1);
+                            if (slot < namesLong.Length) namesLong[slot] = reader.GetString(2);
+                            found = true;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("FetchNames: " + ex.Message);
+            }
+            return found;
+        }
+
+        //Opens, runs one parameterised statement; rows affected, -1 on no connection
+        private int Execute(string sql, params (string name, object value)[] parameters)
+        {
+            try
+            {
+                using (MySqlConnection conn = new MySqlConnection(connString))
+                {
+                    conn.Open();
+                    MySqlCommand cmd = new MySqlCommand(sql, conn);
+                    foreach (var p in parameters) cmd.Parameters.AddWithValue(p.name, p.value);
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("TeamServer: " + ex.Message);
+                return -1;
+            }
+        }
+    }
+}
