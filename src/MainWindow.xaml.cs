@@ -75,7 +75,7 @@ namespace TeamTelemetry_F1_2022
             { "66", "Portimao", "Portugal" }, { "50", "Jeddah", "Saudi Arabia" }, { "57", "Miami", "USA" } };
         public static string[] sessionLength = { "None", "", "Very Short", "Short", "Medium", "Medium Long", "Long", "Full" };
         public static string[] mSession2 = { "Unknown", "P1", "P2", "P3", "Short P", "Q1", "Q2", "Q3", "Short Q", "OSQ", "R", "R2", "R3", "Time Trial" };
-        public static string[] mSessionEra = { "Modern", "Classic" };
+        public static string[] mSessionEra = { "Modern", "Classic", "F2", "Generic" };
         public static string[] mResultStatus = { "Invalid", "Inactive", "Active", "Finished", "DNF", "Disqualified", "Not classified", "Retired" };
         // Visual tyre compound -> image (the art itself is not part of this program: blank placeholders)
         public static string[] mTyreImg = CreateTyreImages();

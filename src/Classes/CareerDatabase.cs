@@ -97,11 +97,11 @@ namespace TeamTelemetry_F1_2022.Classes
 
         /// <summary>
         /// pathDatabase is a folder (the splash sets ...\Database) or a file chosen in the
-        /// Preferences. A folder, or a path without extension, gets the default file inside it.
+        /// Preferences. A folder, or a new path without extension, gets the default file inside it.
         /// </summary>
         public static string DatabaseFile(string pathDatabase)
         {
-            if (Directory.Exists(pathDatabase) || Path.GetExtension(pathDatabase) == "")
+            if (!File.Exists(pathDatabase) && (Directory.Exists(pathDatabase) || Path.GetExtension(pathDatabase) == ""))
                 return Path.Combine(pathDatabase, DefaultFileName);
             return pathDatabase;
         }
