@@ -36,6 +36,7 @@ namespace TeamTelemetry_F1_2022
         public static uint m_weekendLinkIdentifier => live.m_weekendLinkIdentifier;
         public static uint m_sessionLinkIdentifier => live.m_sessionLinkIdentifier;
         public static byte m_aiDifficulty => live.m_aiDifficulty;
+        public static byte m_networkGame => live.m_networkGame;
         public static WeatherForecastSample[] m_weatherForecastSample => live.m_weatherForecastSample;
         public static bool weatherAvailable => live.weatherAvailable;
         public static bool sprintRace => live.sprintRace;

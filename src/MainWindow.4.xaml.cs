@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using LiveCharts;
+using TeamTelemetry_F1_2022.Classes;
 
 namespace TeamTelemetry_F1_2022
 {
@@ -83,7 +84,7 @@ namespace TeamTelemetry_F1_2022
         {
             triggerTabTable = true;
             triggerRaceTable = true;
-            if (eventCode == "SPTP" || eventCode == "BUTN") return;
+            if (eventCode == "SPTP") return;
             // penalty type "Warning" (the receiver's text starts with the type)
             if (pWarningsFilter && eventCode == "PENA" && text.StartsWith("Warning")) return;
             RadioMessage(text);
@@ -114,7 +115,7 @@ namespace TeamTelemetry_F1_2022
         }
         #endregion
 
-        // statistics 0, track 1, best 2, timing 3, vehicle 4, rival 5 as chosen in the Preferences; setup, career, race preparation always
+        // statistics 0, track 1, best 2, timing 3, vehicle 4, rival 5 as chosen in the Preferences (pChk_tabW_*); the other tabs have no box
         private static bool TabInCycle(int tab)
         {
             switch (tab)
@@ -125,7 +126,7 @@ namespace TeamTelemetry_F1_2022
                 case 3: return pTabW_Race;
                 case 4: return pTabW_Vehicle;
                 case 5: return pTabW_Rival;
-                default: return true;
+                default: return false;
             }
         }
 
@@ -145,12 +146,6 @@ namespace TeamTelemetry_F1_2022
             try
             {
                 SampleVehicle();
-                if (windowTab.cmd_RivalSelection.ItemsSource != RivalNameItems)
-                {
-                    windowTab.cmd_RivalSelection.ItemsSource = RivalNameItems;
-                    windowTab.cmd_RivalSelection.DisplayMemberPath = "Name";
-                    windowTab.cmd_RivalSelection.SelectedValuePath = "Idx";
-                }
                 if (windowRaceTimingTable.IsVisible && triggerRaceTable)
                 {
                     triggerRaceTable = false;
@@ -159,7 +154,6 @@ namespace TeamTelemetry_F1_2022
                 if (windowVehicleStatus.IsVisible) windowVehicleStatus.UpdateSetup();
                 if (!pTab || !windowTab.IsVisible) return;
 
-                UpdateLiveLabels();
                 // a tab just shown is drawn at once
                 if (displayTabCycle != lastDisplayedTab)
                 {
@@ -170,9 +164,7 @@ namespace TeamTelemetry_F1_2022
                 }
                 switch (displayTabCycle)
                 {
-                    // top speeds (lst_raceStatsTab) of the statistics; also drawn on the track tab that holds the list
-                    case 0:
-                    case 1: windowTab.UpdateTab(); break;
+                    case 0: windowTab.UpdateTab(); break;
                     case 2: UpdateBestTab(); break;
                     case 3: UpdateTimingTab(); break;
                     case 4: UpdateVehicleCharts(); break;
@@ -300,6 +292,7 @@ namespace TeamTelemetry_F1_2022
         #region timing (3)
         private static void UpdateTimingTab()
         {
+            windowTab.lb_m_sessionTimeLeft.Content = "Time remaining: " + TimeSpan.FromSeconds(Math.Max(m_sessionTimeLeft, 0)).ToString(@"h\:mm\:ss");
             if (!triggerTabTable) return;
             triggerTabTable = false;
             windowTab.lstNames_temp.ItemsSource = TimingRows();
@@ -315,10 +308,6 @@ namespace TeamTelemetry_F1_2022
                 int car = m_Platz[pos];
                 if (car < 0) continue;
                 int lap = data_lap[car];
-                // gap to the leader, or interval to the car ahead
-                int reference = m_Platz[pLiveTimingDelta ? pos - 1 : 1];
-                string gap = pos == 1 || reference < 0 ? "" : Gap(car, reference);
-                if (m_resultStatus[car] >= 4 && m_resultStatus[car] < mResultStatus.Length) gap = mResultStatus[m_resultStatus[car]];
                 Brush color = m_teamId[car] < liveTeamColors.Length ? (Brush)brushConverter.ConvertFromString(liveTeamColors[m_teamId[car]])! : Brushes.White;
                 // own colour of the Preferences for the player and the team mate
                 if ((car == p && pTakeColor) || (car != p && m_teamId[car] == m_teamId[p] && pTakeColorTeammate))
@@ -332,7 +321,7 @@ namespace TeamTelemetry_F1_2022
                     S2 = timeFormatS(data_s2[car, lap]),
                     S3 = timeFormatS(data_s3[car, lap]),
                     LastLap = timeFormat(data_lapTime[car, lap]),
-                    Gap = gap,
+                    Gap = TimingGap.Text(live, pos, pLiveTimingDelta, mResultStatus, timeFormatDeltaW1),
                     BestLap = timeFormat(temp_bestLap[car]),
                     Tyre = m_visualTyreCompound[car] < mTyreImg.Length ? mTyreImg[m_visualTyreCompound[car]] : "",
                     Pits = m_numPitStops[car],
@@ -343,30 +332,6 @@ namespace TeamTelemetry_F1_2022
             return rows;
         }
 
-        // Race: time behind the reference car when it crossed the line at the same lap count, or
-        // the laps it is down. Other sessions: best lap against the reference car's best lap.
-        private static string Gap(int car, int reference)
-        {
-            if (m_sessionType < 10 || m_sessionType > 12) return Delta(temp_bestLap[car], temp_bestLap[reference]);
-            int laps = data_lap[car];
-            if (laps == 0 || data_lap[reference] < laps) return "";
-            double time = 0, refTime = 0;
-            for (int i = 1; i <= laps; i++)
-            {
-                time += data_lapTime[car, i];
-                refTime += data_lapTime[reference, i];
-            }
-            double refAtLaps = refTime;
-            int lapsDown = 0;
-            for (int i = laps + 1; i <= data_lap[reference] && i < MaxLaps; i++)
-            {
-                refTime += data_lapTime[reference, i];
-                if (refTime > time) break;
-                lapsDown++;
-            }
-            if (lapsDown > 0) return "+" + lapsDown + (lapsDown == 1 ? " Lap" : " Laps");
-            return timeFormatDeltaW1(time - refAtLaps);
-        }
         #endregion
 
         #region vehicle (4)
@@ -418,14 +383,12 @@ namespace TeamTelemetry_F1_2022
             w.myChartTyreTemp.Update(false, false);
             w.myChartEnginePower.Update(false, false);
             w.myChartEngineTemp.Update(false, false);
+            UpdateTyreTemperatures(w, p);
         }
 
-        // session time and tyre temperatures: shown on every tab
-        private static void UpdateLiveLabels()
+        // tyre temperatures of the vehicle tab
+        private static void UpdateTyreTemperatures(TabWindow w, int p)
         {
-            TabWindow w = windowTab;
-            int p = m_playerCarIndex;
-            w.lb_m_sessionTimeLeft.Content = "Time remaining: " + TimeSpan.FromSeconds(Math.Max(m_sessionTimeLeft, 0)).ToString(@"h\:mm\:ss");
             // surface (0..3) and inner (4..7) temperatures, FL, FR, RL, RR
             int[] wheel = { 2, 3, 0, 1 };
             string[] names = { "FL", "FR", "RL", "RR" };

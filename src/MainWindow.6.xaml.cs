@@ -106,7 +106,7 @@ namespace TeamTelemetry_F1_2022
                     FastestLapCar = m_fastestLapCar,
                     ProgramVersion = teamtelemetry_version,
                     TtId = ttId,
-                    Online = pOffline ? 0 : 1
+                    Online = m_networkGame
                 };
                 // The career view counts a fastest lap when both lap-time columns are equal
                 row.FastestLapTime = row.FastestLapCar == p ? row.BestLapTime : temp_FastestLapTime;

@@ -127,16 +127,18 @@ namespace TeamTelemetry_F1_2022
         // Called by the receiver thread for every datagram, before decoding
         public static void ForwardPacket(byte[] data, int length)
         {
-            if (pCopyUDP1) Forward(copyUDP1, data, length, copyUDPAdress1, copyUDPPort1);
-            if (pCopyUDP2) Forward(copyUDP2, data, length, copyUDPAdress2, copyUDPPort2);
-            if (pCopyUDP2Fanalab) Forward(copyUDP2Fanalab, data, length, copyUDPAdress2Fanalab, copyUDPPort2Fanalab);
+            if (!pCopyUDP1 && !pCopyUDP2 && !pCopyUDP2Fanalab) return;
+            int receivePort = ((System.Net.IPEndPoint)udpClient!.Client.LocalEndPoint!).Port;   // the port bound at start (udpPort may be edited since)
+            if (pCopyUDP1) Forward(copyUDP1, data, length, copyUDPAdress1, copyUDPPort1, receivePort);
+            if (pCopyUDP2) Forward(copyUDP2, data, length, copyUDPAdress2, copyUDPPort2, receivePort);
+            if (pCopyUDP2Fanalab) Forward(copyUDP2Fanalab, data, length, copyUDPAdress2Fanalab, copyUDPPort2Fanalab, receivePort);
         }
 
-        private static void Forward(UdpForwarder copy, byte[] data, int length, string address, int port)
+        private static void Forward(UdpForwarder copy, byte[] data, int length, string address, int port, int receivePort)
         {
             try
             {
-                copy.Send(data, length, address, port);
+                copy.Send(data, length, address, port, receivePort);
             }
             catch (Exception ex)
             {

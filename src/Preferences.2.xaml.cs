@@ -26,6 +26,7 @@ namespace TeamTelemetry_F1_2022
         //F1 22 team colours by m_teamId (0..9)
         private static readonly string[] teamColors = { "#00D2BE", "#DC0000", "#0600EF", "#005AFF", "#006F62", "#0090FF", "#2B4562", "#FFFFFF", "#FF8700", "#900000" };
 
+        //The update host the splash reads: pages and the installer
         private const string pageUrl = "http://updates.example/Team_2022/";
 
         #region Version
@@ -239,6 +240,7 @@ namespace TeamTelemetry_F1_2022
             try
             {
                 MainWindow.SaveSettingsToFile(path);
+                MainWindow.WriteIniFile();     //the server fields of the network tab live in TeamTelemetry.ini
             }
             catch (Exception ex)
             {

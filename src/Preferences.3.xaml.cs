@@ -160,6 +160,7 @@ namespace TeamTelemetry_F1_2022
         #region Multiplayer names by session ID
         private void Button_UploadMulti(object sender, RoutedEventArgs e)
         {
+            ReadMultiNames();   //the short-name boxes have no handler of their own
             UploadMultiNames(MainWindow.multiNames, MainWindow.multiNamesLong);
         }
 

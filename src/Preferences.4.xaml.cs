@@ -123,7 +123,7 @@ namespace TeamTelemetry_F1_2022
             {
                 prg_update.Value = 0;
                 using (var client = new HttpClient())
-                using (var r = await client.GetAsync("http://updates.example/Team_2022/" + installer, HttpCompletionOption.ResponseHeadersRead))
+                using (var r = await client.GetAsync(pageUrl + installer, HttpCompletionOption.ResponseHeadersRead))
                 {
                     r.EnsureSuccessStatusCode();
                     long total = r.Content.Headers.ContentLength ?? 0;

@@ -10,6 +10,8 @@ namespace TeamTelemetry_F1_2022
         public Preferences()
         {
             InitializeComponent();
+            //The window is hidden, not closed, so Loaded runs once: each new show takes the values changed meanwhile (e.g. fetched names)
+            IsVisibleChanged += (s, e) => { if (IsVisible && IsLoaded) ShowSettings(); };
         }
 
         /// <summary>

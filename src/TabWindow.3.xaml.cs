@@ -55,6 +55,7 @@ namespace TeamTelemetry_F1_2022
 
         private void ListViewItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)                     // Open Best Lap Timings LapList from TabWindow
         {
+            ((ListViewItem)sender).IsSelected = true;       // the preview comes before the click selects the row
             if (lst_BestLapTimings.SelectedItem == null)
                 return;
 
@@ -66,6 +67,7 @@ namespace TeamTelemetry_F1_2022
         }
         private void ListViewItemTiming_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)               // Open Timing Tower LapList from TabWindow
         {
+            ((ListViewItem)sender).IsSelected = true;
             if (lstNames_temp.SelectedItem == null)
                 return;
 

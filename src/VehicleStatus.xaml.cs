@@ -38,7 +38,6 @@ namespace TeamTelemetry_F1_2022
                 "Tyre Pressure RL / RR: " + MainWindow.rearLeftTyrePressure[p].ToString("0.0") + " / " + MainWindow.rearRightTyrePressure[p].ToString("0.0") + " psi\n" +
                 "Ballast: " + MainWindow.ballast[p] + "\n" +
                 "Fuel Load: " + MainWindow.fuelLoad[p].ToString("0.0") + " kg";
-            if (TbSetupComment.Text != MainWindow.setupComment) TbSetupComment.Text = MainWindow.setupComment;
         }
 
         // The window is static and reused: closing only hides it

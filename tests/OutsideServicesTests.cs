@@ -89,19 +89,21 @@ public class OutsideServicesTests
     }
 
     [Fact]
-    public void UdpForwarder_SendsTheGivenBytesUnchangedAndFollowsAPortChange()
+    public void UdpForwarder_SendsTheGivenBytesUnchangedFollowsAPortChangeAndNeverItsOwnReceivePort()
     {
         using var first = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         using var second = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         first.Client.ReceiveTimeout = second.Client.ReceiveTimeout = 5000;
+        int firstPort = ((IPEndPoint)first.Client.LocalEndPoint!).Port;
         var forwarder = new UdpForwarder();
         byte[] packet = { 230, 7, 1, 2, 3, 99, 99, 99 };
         IPEndPoint? from = null;
 
-        forwarder.Send(packet, 5, "127.0.0.1", ((IPEndPoint)first.Client.LocalEndPoint!).Port);
+        forwarder.Send(new byte[] { 1 }, 1, "127.0.0.1", firstPort, firstPort);   // own receive port: would loop, not sent
+        forwarder.Send(packet, 5, "127.0.0.1", firstPort, 20777);
         Assert.Equal(new byte[] { 230, 7, 1, 2, 3 }, first.Receive(ref from));
 
-        forwarder.Send(packet, 8, "127.0.0.1", ((IPEndPoint)second.Client.LocalEndPoint!).Port);
+        forwarder.Send(packet, 8, "127.0.0.1", ((IPEndPoint)second.Client.LocalEndPoint!).Port, 20777);
         Assert.Equal(packet, second.Receive(ref from));
     }
 

@@ -49,7 +49,7 @@ namespace TeamTelemetry_F1_2022.Tests
         {
             var d = Packet(1, 632);
             d[25] = unchecked((byte)-3); d[26] = 21; d[27] = 3; U16(d, 28, 4318); d[30] = 10; d[31] = 17; d[32] = 2; U16(d, 33, 1500);
-            d[150] = 2;
+            d[149] = 1; d[150] = 2;
             d[151 + 8] = 11; d[152 + 8] = 15; d[153 + 8] = 3; d[154 + 8] = 28; d[156 + 8] = 19; d[158 + 8] = 70;
             d[600] = 95; U32(d, 601, 11); U32(d, 605, 22); U32(d, 609, 33); d[631] = 7;
             var s = Decode<PacketSessionData>(d);
@@ -59,7 +59,7 @@ namespace TeamTelemetry_F1_2022.Tests
             Assert.Equal((-3, 21, 3, 4318, 10, 17, 2, 1500), ((int)s.m_trackTemperature, (int)s.m_airTemperature, (int)s.m_totalLaps, (int)s.m_trackLength, (int)s.m_sessionType, (int)s.m_trackId, (int)s.m_formula, (int)s.m_sessionTimeLeft));
             var w = s.m_weatherForecastSamples[1];
             Assert.Equal((11, 15, 3, 28, 19, 70), ((int)w.m_sessionType, (int)w.m_timeOffset, (int)w.m_weather, (int)w.m_trackTemperature, (int)w.m_airTemperature, (int)w.m_rainPercentage));
-            Assert.Equal((2, 95, 11u, 22u, 33u, 7), ((int)s.m_numWeatherForecastSamples, (int)s.m_aiDifficulty, s.m_seasonLinkIdentifier, s.m_weekendLinkIdentifier, s.m_sessionLinkIdentifier, (int)s.m_sessionLength));
+            Assert.Equal((1, 2, 95, 11u, 22u, 33u, 7), ((int)s.m_networkGame, (int)s.m_numWeatherForecastSamples, (int)s.m_aiDifficulty, s.m_seasonLinkIdentifier, s.m_weekendLinkIdentifier, s.m_sessionLinkIdentifier, (int)s.m_sessionLength));
         }
 
         [Fact]
@@ -182,6 +182,8 @@ namespace TeamTelemetry_F1_2022.Tests
             live.LapCompleted = car => laps++;
             live.SessionEnded = () => ended++;
             live.Driven = m => driven += m;
+            double throttle = 0;   // the recorded sample holds throttle in %
+            live.Sample = () => throttle = Math.Max(throttle, live.playerSample.throttle);
             foreach (var (time, packet) in new F1GameStandIn.GameSimulation(sc).Run())
             {
                 var decoded = F1PacketDecoder.Decode(packet, packet.Length, out string error);
@@ -192,7 +194,7 @@ namespace TeamTelemetry_F1_2022.Tests
             Assert.Equal((sc.TrackId, sc.SessionType, sc.SessionLinkIdentifier, true, sc.WeatherForecast[2].RainPercentage), ((int)live.m_trackId, (int)live.m_sessionType, live.m_sessionLinkIdentifier, live.weatherAvailable, (int)live.m_weatherForecastSample[2].m_rainPercentage));
             Assert.Equal(new[] { sc.Cars[0].Name, sc.Cars[1].Name, "Renamed Driver" }, live.RivalNameItems.Select(r => r.Name));
             Assert.Equal(("VER", 28, -2.75f), (live.driverAbr[1], (int)live.frontWing[0], live.frontCamber[0]));
-            Assert.Equal((9, 1), (laps, ended));
+            Assert.Equal((9, 1, 100), (laps, ended, throttle));
             Assert.Equal(3 * sc.TrackLength, driven, 0);
             Assert.Equal(sc.Cars[0].Reaction, live.m_startReaction, 1);
             for (int c = 0; c < 3; c++)

@@ -63,7 +63,7 @@ namespace TeamTelemetry_F1_2022.Classes
         public int FastestLapCar;          // 50 car index, -1 none
         public string ProgramVersion = ""; // 51
         public long TtId;                  // 52
-        public int Online;                 // 53 1 online, 0 offline
+        public int Online;                 // 53 1 network (online) game, 0 offline
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ namespace TeamTelemetry_F1_2022.Classes
     // packet 1
     public class PacketSessionData : F1Packet
     {
-        public byte m_weather, m_totalLaps, m_sessionType, m_formula, m_numWeatherForecastSamples, m_aiDifficulty, m_sessionLength;
+        public byte m_weather, m_totalLaps, m_sessionType, m_formula, m_networkGame, m_numWeatherForecastSamples, m_aiDifficulty, m_sessionLength;
         public sbyte m_trackTemperature, m_airTemperature, m_trackId;
         public ushort m_trackLength, m_sessionTimeLeft, m_sessionDuration;
         public WeatherForecastSample[] m_weatherForecastSamples = new WeatherForecastSample[56];
@@ -253,7 +253,7 @@ namespace TeamTelemetry_F1_2022.Classes
             {
                 m_weather = r.U8(24), m_trackTemperature = r.S8(25), m_airTemperature = r.S8(26), m_totalLaps = r.U8(27),
                 m_trackLength = r.U16(28), m_sessionType = r.U8(30), m_trackId = r.S8(31), m_formula = r.U8(32),
-                m_sessionTimeLeft = r.U16(33), m_sessionDuration = r.U16(35), m_numWeatherForecastSamples = r.U8(150),
+                m_sessionTimeLeft = r.U16(33), m_sessionDuration = r.U16(35), m_networkGame = r.U8(149), m_numWeatherForecastSamples = r.U8(150),
                 m_aiDifficulty = r.U8(600), m_seasonLinkIdentifier = r.U32(601), m_weekendLinkIdentifier = r.U32(605),
                 m_sessionLinkIdentifier = r.U32(609), m_sessionLength = r.U8(631)
             };
@@ -409,7 +409,7 @@ namespace TeamTelemetry_F1_2022.Classes
         private static PacketSessionHistoryData History(byte[] d)
         {
             var p = new PacketSessionHistoryData { m_carIdx = d[HeaderSize], m_numLaps = d[HeaderSize + 1], m_bestLapTimeLapNum = d[HeaderSize + 3] };
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < p.m_numLaps && i < 100; i++)   // the laps after m_numLaps are empty
             {
                 var r = new Reader(d, HeaderSize + 7 + i * 11);
                 p.m_lapHistoryData[i] = new LapHistoryData

@@ -32,6 +32,7 @@ namespace TeamTelemetry_F1_2022.Classes
         public sbyte m_airTemperature;
         public uint m_seasonLinkIdentifier, m_weekendLinkIdentifier, m_sessionLinkIdentifier;
         public byte m_aiDifficulty;
+        public byte m_networkGame;     // 1 online session
         public WeatherForecastSample[] m_weatherForecastSample = NewForecast();
         public bool weatherAvailable;
         public bool sprintRace;        // weekend with R (sprint) and R2 (race)
@@ -243,6 +244,7 @@ namespace TeamTelemetry_F1_2022.Classes
             m_weekendLinkIdentifier = p.m_weekendLinkIdentifier;
             m_sessionLinkIdentifier = p.m_sessionLinkIdentifier;
             m_aiDifficulty = p.m_aiDifficulty;
+            m_networkGame = p.m_networkGame;
             m_weatherForecastSample = p.m_weatherForecastSamples;
             weatherAvailable = p.m_numWeatherForecastSamples > 0;
             sprintRace = p.m_sessionType == 11;
@@ -443,7 +445,8 @@ namespace TeamTelemetry_F1_2022.Classes
         {
             int car = p.m_carIdx;
             if (car >= 22) return;
-            for (int lap = 1; lap < p.m_numLaps && lap < MaxLaps && lap <= 100; lap++)
+            // only laps before the current one of the lap data: the lap just completed is CompleteLap's (best-lap trace)
+            for (int lap = 1; lap < p.m_numLaps && lap < lastLapNum[car] && lap < MaxLaps; lap++)
             {
                 LapHistoryData h = p.m_lapHistoryData[lap - 1];
                 if (data_lapTime[car, lap] != 0 || h.m_lapTimeInMS == 0) continue;
@@ -480,7 +483,8 @@ namespace TeamTelemetry_F1_2022.Classes
                 lightsOutTime = -1;
             }
             MeasurementSample s = playerSample;
-            s.engine = c.m_engineRPM; s.speed = c.m_speed; s.throttle = c.m_throttle; s.gear = c.m_gear; s.brake = c.m_brake;
+            // throttle and brake in % (0..100), as the analysis view reads them
+            s.engine = c.m_engineRPM; s.speed = c.m_speed; s.throttle = c.m_throttle * 100; s.gear = c.m_gear; s.brake = c.m_brake * 100;
             // wheel arrays: RL, RR, FL, FR
             s.tempSurfaceRL = c.m_tyresSurfaceTemperature[0]; s.tempSurfaceRR = c.m_tyresSurfaceTemperature[1]; s.tempSurfaceFL = c.m_tyresSurfaceTemperature[2]; s.tempSurfaceFR = c.m_tyresSurfaceTemperature[3];
             s.tempInnerRL = c.m_tyresInnerTemperature[0]; s.tempInnerRR = c.m_tyresInnerTemperature[1]; s.tempInnerFL = c.m_tyresInnerTemperature[2]; s.tempInnerFR = c.m_tyresInnerTemperature[3];

@@ -37,8 +37,6 @@ namespace TeamTelemetry_F1_2022.Classes
             File.WriteAllLines(path, lines);
         }
 
-        public bool Contains(string key) => values.ContainsKey(key);
-
         //A value must stay on its line
         public void Set(string key, string value) => values[key] = (value ?? "").Replace("\r", " ").Replace("\n", " ");
         public void Set(string key, bool value) => values[key] = value ? "1" : "0";

@@ -1,31 +1,39 @@
+using System;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
 namespace TeamTelemetry_F1_2022.Classes
 {
     // Sends received datagrams on, unchanged, to one address; the socket stays open and the
-    // end point is only made again when the address or port changes
+    // target is only made again when the address or a port changes (no allocation per packet).
+    // A target that is this machine's own receive port is never sent to: it would loop.
     public class UdpForwarder
     {
         private readonly UdpClient client = new UdpClient();
-        private IPEndPoint? endPoint;
+        private SocketAddress? target;
         private string address = "";
-        private int port;
+        private int port, ownPort;
 
-        public void Send(byte[] data, int length, string toAddress, int toPort)
+        public void Send(byte[] data, int length, string toAddress, int toPort, int receivePort)
         {
-            if (toAddress != address || toPort != port)
+            if (toAddress != address || toPort != port || receivePort != ownPort)
             {
                 address = toAddress;
                 port = toPort;
-                endPoint = null;
+                ownPort = receivePort;
+                target = null;
                 if (!IPAddress.TryParse(toAddress, out IPAddress? ip))
                 {
-                    ip = System.Array.Find(Dns.GetHostAddresses(toAddress), a => a.AddressFamily == AddressFamily.InterNetwork);
+                    ip = Array.Find(Dns.GetHostAddresses(toAddress), a => a.AddressFamily == AddressFamily.InterNetwork);
                 }
-                if (ip != null && toPort > 0 && toPort <= 65535) endPoint = new IPEndPoint(ip, toPort);
+                if (ip != null && toPort > 0 && toPort <= 65535 && !(toPort == receivePort && IsThisMachine(ip))) target = new IPEndPoint(ip, toPort).Serialize();
             }
-            if (endPoint != null) client.Send(data, length, endPoint);
+            if (target != null) client.Client.SendTo(data.AsSpan(0, length), SocketFlags.None, target);
         }
+
+        private static bool IsThisMachine(IPAddress ip) => IPAddress.IsLoopback(ip) || ip.Equals(IPAddress.Any) ||
+            NetworkInterface.GetAllNetworkInterfaces().Any(n => n.GetIPProperties().UnicastAddresses.Any(u => u.Address.Equals(ip)));
     }
 }
