@@ -17,7 +17,7 @@ namespace LiveCharts
     {
     }
 
-    public class ChartValues<T> : List<T>, IChartValues
+    public class ChartValues<T> : ObservableCollection<T>, IChartValues
     {
     }
 
@@ -126,7 +126,7 @@ namespace LiveCharts.Wpf
     {
         public static readonly DependencyProperty SeriesProperty = DependencyProperty.Register(
             nameof(Series), typeof(SeriesCollection), typeof(CartesianChart),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, (d, e) => ((CartesianChart)d).Watch(e.NewValue as SeriesCollection)));
 
         public CartesianChart()
         {
@@ -150,6 +150,23 @@ namespace LiveCharts.Wpf
         public Collection<Axis> AxisX { get; } = new Collection<Axis>();
         public Collection<Axis> AxisY { get; } = new Collection<Axis>();
         public bool DisableAnimations { get; set; }
+
+        // Redraw when a series or a value is added or removed, as the real chart does
+        private void Watch(SeriesCollection? series)
+        {
+            if (series == null) return;
+            series.CollectionChanged += (s, e) => { Watch(e.NewItems); InvalidateVisual(); };
+            Watch(series);
+        }
+
+        private void Watch(IList? series)
+        {
+            foreach (LiveCharts.ISeriesView s in series ?? new List<LiveCharts.ISeriesView>())
+            {
+                if (s.Values is System.Collections.Specialized.INotifyCollectionChanged values)
+                    values.CollectionChanged += (o, e) => InvalidateVisual();
+            }
+        }
 
         public void Update()
         {
