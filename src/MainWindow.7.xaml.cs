@@ -66,12 +66,12 @@ namespace TeamTelemetry_F1_2022
         private static void UploadPlayerBests(bool hallOfFame)
         {
             if (pOffline || ttId <= 0) return;
-            int p = Convert.ToInt32(m_playerCarIndex);
-            double lap = Convert.ToDouble(temp_bestLap[p]);
+            int p = m_playerCarIndex;
+            double lap = temp_bestLap[p];
             if (lap <= 0) return;
-            int id = ttId, track = Convert.ToInt32(m_trackId);
-            ulong sessionUID = Convert.ToUInt64(m_sessionUID);
-            double s1 = Convert.ToDouble(temp_bestS1R[p]), s2 = Convert.ToDouble(temp_bestS2R[p]), s3 = Convert.ToDouble(temp_bestS3R[p]);
+            int id = ttId, track = m_trackId;
+            ulong sessionUID = m_sessionUID;
+            double s1 = temp_bestS1R[p], s2 = temp_bestS2R[p], s3 = temp_bestS3R[p];
             string cs = connString;
             Task.Run(() =>
             {
