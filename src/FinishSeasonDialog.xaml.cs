@@ -26,14 +26,15 @@ namespace F1_2022_24_SharedCode
 
         private void btn_saveSeason_Click(object sender, RoutedEventArgs e)
         {
-            if (TabWindow.sessionIdSelected == "" || tb_seasonName.Text.Trim() == "")
+            string name = tb_seasonName.Text.Trim();
+            if (TabWindow.sessionIdSelected == "" || name == "")
             {
                 return;
             }
             try
             {
-                File.AppendAllText(MainWindow.telemetryCareerSeasonIDTable, TabWindow.sessionIdSelected + ";" + tb_seasonName.Text.Trim() + Environment.NewLine);
-                MainWindow.SimpleDebugText(DateTime.Now.ToString() + ": Season " + TabWindow.sessionIdSelected + " saved as " + tb_seasonName.Text.Trim());
+                File.AppendAllText(MainWindow.telemetryCareerSeasonIDTable, TabWindow.sessionIdSelected + ";" + name + Environment.NewLine);
+                MainWindow.SimpleDebugText(DateTime.Now.ToString() + ": Season " + TabWindow.sessionIdSelected + " saved as " + name);
                 tb_seasonName.Text = "";
                 Hide();
             }

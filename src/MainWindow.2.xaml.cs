@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using TeamTelemetry_F1_2022.Classes;
 
@@ -63,25 +64,18 @@ namespace TeamTelemetry_F1_2022
         public static bool pRacingHub = false, pAutoSaveResult = false;
         public static string racingHubKey = "";
         public static string racingHubUrl = "http://127.0.0.1:5080";
-        public static string[] racingHubUsers = NewSlots();
+        public static string[] racingHubUsers = Enumerable.Repeat("", 22).ToArray();
 
         //Multiplayer names per car slot
         public static bool pRename = false;
-        public static string[] multiNames = NewSlots();
-        public static string[] multiNamesLong = NewSlots();
+        public static string[] multiNames = Enumerable.Repeat("", 22).ToArray();
+        public static string[] multiNamesLong = Enumerable.Repeat("", 22).ToArray();
         public static string multiNameFilter = "", multiCreator = "";
         public static bool pFetchAutomatic = false;
 
         //Debug
         public static string sessionIdName = "";
         #endregion
-
-        private static string[] NewSlots()
-        {
-            string[] slots = new string[22];
-            Array.Fill(slots, "");
-            return slots;
-        }
 
         /// <summary>
         /// Reads the settings file. A missing file keeps the defaults (at start the file is then created with them).

@@ -13,8 +13,6 @@ namespace TeamTelemetry_F1_2022
         // live state of the session from the game's telemetry (Classes/LiveTelemetry.cs fills it)
         private static LiveTelemetry? liveTelemetry;
         public static LiveTelemetry live => liveTelemetry ??= NewLiveTelemetry();
-        public const int MaxLaps = LiveTelemetry.MaxLaps;
-        public const int TraceLength = LiveTelemetry.TraceLength;
         public static long packetsReceived;
         private static UdpClient? udpClient;
 
@@ -26,9 +24,6 @@ namespace TeamTelemetry_F1_2022
         public static byte m_era => live.m_era;
         public static byte m_sessionLength => live.m_sessionLength;
         public static byte m_sessionType => live.m_sessionType;
-        public static byte m_weather => live.m_weather;
-        public static byte m_totalLaps => live.m_totalLaps;
-        public static int m_trackLength => live.m_trackLength;
         public static int m_sessionTimeLeft => live.m_sessionTimeLeft;
         public static sbyte m_trackTemperature => live.m_trackTemperature;
         public static sbyte m_airTemperature => live.m_airTemperature;
@@ -56,11 +51,7 @@ namespace TeamTelemetry_F1_2022
         public static byte[] m_gridPosition => live.m_gridPosition;
         public static byte[] m_resultStatus => live.m_resultStatus;
         public static byte[] m_numPitStops => live.m_numPitStops;
-        public static byte[] m_pitStatus => live.m_pitStatus;
         public static byte[] m_penalties => live.m_penalties;
-        public static float[] m_lapDistance => live.m_lapDistance;
-        public static float[] m_totalDistance => live.m_totalDistance;
-        public static double[] m_currentLapTime => live.m_currentLapTime;
 
         // per completed lap [car, lap]
         public static int[] data_lap => live.data_lap;
@@ -165,22 +156,16 @@ namespace TeamTelemetry_F1_2022
         public static int[] m_s_zaehlerBestLapTime => live.m_s_zaehlerBestLapTime;
 
         // live car telemetry / status / damage
-        public static int[] m_speed => live.m_speed;
         public static int[,] m_tyresSurfaceTemperature => live.m_tyresSurfaceTemperature;
         public static int[,] m_tyresInnerTemperature => live.m_tyresInnerTemperature;
         public static int[] m_engineTemperature => live.m_engineTemperature;
         public static double m_enginePower => live.m_enginePower;
         public static float[,] m_tyresWear => live.m_tyresWear;
-        public static float[] m_fuelInTank => live.m_fuelInTank;
-        public static float[] m_ersStoreEnergy => live.m_ersStoreEnergy;
         public static byte[] m_visualTyreCompound => live.m_visualTyreCompound;
-        public static byte[] m_tyresAgeLaps => live.m_tyresAgeLaps;
 
         // final classification and race facts
         public static byte[] m_finalPosition => live.m_finalPosition;
-        public static byte[] m_finalNumLaps => live.m_finalNumLaps;
         public static byte[] m_finalPoints => live.m_finalPoints;
-        public static byte[] m_finalPitStops => live.m_finalPitStops;
         public static byte[] m_finalPenaltiesTime => live.m_finalPenaltiesTime;
         public static byte[] m_finalNumPenalties => live.m_finalNumPenalties;
         public static double[] m_finalBestLapTime => live.m_finalBestLapTime;

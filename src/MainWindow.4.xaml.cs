@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using LiveCharts;
 using TeamTelemetry_F1_2022.Classes;
 
 namespace TeamTelemetry_F1_2022
@@ -229,7 +227,7 @@ namespace TeamTelemetry_F1_2022
             w.lb_S3_HYourVeryBest.Content = historicBest != null ? timeFormatS(historicBest[3]) : "";
 
             // friends' best at this track from the team server
-            double[]? friend = pOffline || m_trackId < 0 ? null : GetFriendBest(m_trackId);
+            double[]? friend = m_trackId < 0 ? null : GetFriendBest(m_trackId);
             w.lb_FriendBestLapTime.Content = friend != null ? timeFormat(friend[0]) : "";
             w.lb_S1_FriendVeryBest.Content = friend != null ? timeFormatS(friend[1]) : "";
             w.lb_S2_FriendVeryBest.Content = friend != null ? timeFormatS(friend[2]) : "";
@@ -361,7 +359,7 @@ namespace TeamTelemetry_F1_2022
             for (int k = 0; k < w.SeriesCollectionTyreWear.Count; k++) w.SeriesCollectionTyreWear[k].Values.Clear();
             if (last > 0)
             {
-                int compound = CompoundSeries(data_tyres[p, last]);
+                int compound = LiveTelemetry.CompoundSeries(data_tyres[p, last]);
                 int first = last;
                 while (first > 1 && data_tyres[p, first - 1] == data_tyres[p, last] && data_tyresWear[p, first - 1] <= data_tyresWear[p, first]) first--;
                 if (compound >= 0)
@@ -397,21 +395,6 @@ namespace TeamTelemetry_F1_2022
             {
                 labels[k].Content = "Surface " + names[k] + ": " + m_tyresSurfaceTemperature[p, wheel[k]] + " °C";
                 labels[k + 4].Content = "Inner " + names[k] + ": " + m_tyresInnerTemperature[p, wheel[k]] + " °C";
-            }
-        }
-
-        // visual compound -> series of the tyre wear chart: Hard, Medium, Soft, SuperSoft, Inter, Wet
-        private static int CompoundSeries(int visual)
-        {
-            switch (visual)
-            {
-                case 18: case 22: return 0;
-                case 17: case 21: return 1;
-                case 16: case 20: return 2;
-                case 19: return 3;
-                case 7: return 4;
-                case 8: case 15: return 5;
-                default: return -1;
             }
         }
         #endregion

@@ -16,7 +16,7 @@ namespace TeamTelemetry_F1_2022
         /// </summary>
         public static void RecordSample()
         {
-            if (!pMeasurement || playerSample == null || playerSample.lapDistance < 0) return;
+            if (!pMeasurement || playerSample.lapDistance < 0) return;
             try
             {
                 if (measurementFile == null)

@@ -81,7 +81,7 @@ namespace TeamTelemetry_F1_2022
                     TyreWearWetAvrg = data_tyreWearWetAvrg[p],
                     // data_fuel is the fuel in the tank at the end of each lap
                     FuelPerLap = laps > 1 ? (data_fuel[p, 1] - data_fuel[p, laps]) / (laps - 1) : 0,
-                    Car = CareerDatabase.TeamName(m_teamId[p]),
+                    Car = SessionResults.TeamName(m_teamId[p]),
                     TeamId = m_teamId[p],
                     // practice and qualifying have no final classification: the live position counts
                     Position = m_finalPosition[p] > 0 ? m_finalPosition[p] : m_carPosition[p],

@@ -125,15 +125,9 @@ namespace TeamTelemetry_F1_2022
             pChk_Measurement.IsChecked = MainWindow.pMeasurement;
             ShowMeasurementDiskUsage();
 
-            lb_yourID.Content = MainWindow.ttId.ToString();
             pChk_HallUpload.IsChecked = MainWindow.pHallUpload;
             pChk_OnlineDatabase.IsChecked = MainWindow.pOnlineDatabase;
-            txtFrequence.Text = MainWindow.onlineFrequence.ToString();
-            txtServerName.Text = MainWindow.TThost;
-            txtPortName.Text = MainWindow.port;
-            txtDatabaseName.Text = MainWindow.database;
-            txtUserName.Text = MainWindow.username;
-            txtPassword.Password = MainWindow.mysql_password;
+            ShowServerFields();
             thisIP.Content = "This PC: " + string.Join(", ", LocalAddresses());
             tb_DrFactor1.Text = MainWindow.udpPort.ToString();
             ckb_copyUDP1.IsChecked = MainWindow.pCopyUDP1;
@@ -199,10 +193,13 @@ namespace TeamTelemetry_F1_2022
             ReadMultiNames();
         }
 
-        private void lb_UserDirectory_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void lb_UserDirectory_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) => OpenFolder(MainWindow.telemetryDirectory);
+
+        //Opens the folder (created if missing) in Explorer
+        private static void OpenFolder(string folder)
         {
-            Directory.CreateDirectory(MainWindow.telemetryDirectory);
-            Process.Start(new ProcessStartInfo() { FileName = "explorer.exe", Arguments = MainWindow.telemetryDirectory, UseShellExecute = true });
+            Directory.CreateDirectory(folder);
+            Process.Start(new ProcessStartInfo() { FileName = "explorer.exe", Arguments = folder, UseShellExecute = true });
         }
 
         private void Button_SaveExit(object sender, RoutedEventArgs e)
@@ -274,10 +271,7 @@ namespace TeamTelemetry_F1_2022
         }
 
         //The session ID is the game's session UID, a whole number
-        private void tb_sessionID_PreviewTextInput(object sender, TextCompositionEventArgs e)
-        {
-            e.Handled = notNumber.IsMatch(e.Text);
-        }
+        private void tb_sessionID_PreviewTextInput(object sender, TextCompositionEventArgs e) => NumberValidationTextBox(sender, e);
 
         //#RRGGBB or #AARRGGBB
         private void tb_teamColor_PreviewTextInput(object sender, TextCompositionEventArgs e)
@@ -601,16 +595,15 @@ namespace TeamTelemetry_F1_2022
         #endregion
 
         #region Multiplayer names
-        private TextBox SlotBox(string prefix, int slot) => (TextBox)FindName(prefix + (slot + 1));
-        private Label SlotLabel(int slot) => (Label)FindName("lb_DrvNam" + (slot + 1));
-        private System.Windows.Shapes.Rectangle SlotColor(int slot) => (System.Windows.Shapes.Rectangle)FindName("rec_Drv" + (slot + 1));
+        //The control of driver slot 0..21, named prefix + 1..22
+        private T Slot<T>(string prefix, int slot) => (T)FindName(prefix + (slot + 1));
 
         private void ShowMultiNames()
         {
             for (int i = 0; i < 22; i++)
             {
-                SlotBox("tb_DrvNam", i).Text = MainWindow.multiNames[i];
-                SlotBox("tb_DrvNamLong", i).Text = MainWindow.multiNamesLong[i];
+                Slot<TextBox>("tb_DrvNam", i).Text = MainWindow.multiNames[i];
+                Slot<TextBox>("tb_DrvNamLong", i).Text = MainWindow.multiNamesLong[i];
             }
         }
 
@@ -619,8 +612,8 @@ namespace TeamTelemetry_F1_2022
         {
             for (int i = 0; i < 22; i++)
             {
-                MainWindow.multiNames[i] = SlotBox("tb_DrvNam", i).Text.Trim();
-                MainWindow.multiNamesLong[i] = SlotBox("tb_DrvNamLong", i).Text.Trim();
+                MainWindow.multiNames[i] = Slot<TextBox>("tb_DrvNam", i).Text.Trim();
+                MainWindow.multiNamesLong[i] = Slot<TextBox>("tb_DrvNamLong", i).Text.Trim();
             }
         }
 
@@ -630,9 +623,9 @@ namespace TeamTelemetry_F1_2022
             for (int i = 0; i < 22; i++)
             {
                 bool active = i < MainWindow.m_num_cars_calc;
-                SlotLabel(i).Content = active ? MainWindow.driverName[i] : (i + 1).ToString();
+                Slot<Label>("lb_DrvNam", i).Content = active ? MainWindow.driverName[i] : (i + 1).ToString();
                 int team = MainWindow.m_teamId[i];
-                SlotColor(i).Fill = active && team < teamColors.Length ? ToBrush(teamColors[team]) : Brushes.Transparent;
+                Slot<System.Windows.Shapes.Rectangle>("rec_Drv", i).Fill = active && team < teamColors.Length ? ToBrush(teamColors[team]) : Brushes.Transparent;
             }
             List<string> duplicates = MainWindow.driverName.Take(MainWindow.m_num_cars_calc).GroupBy(n => n).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
             lb_duplicateDrivers.Content = duplicates.Count == 0 ? "No duplicate drivers" : "Duplicate drivers: " + string.Join(", ", duplicates);
@@ -652,20 +645,25 @@ namespace TeamTelemetry_F1_2022
             ShowMultiNames();
         }
 
-        //Names file: one line per slot, "short;long"
         private void Button_LoadMulti(object sender, RoutedEventArgs e)
         {
             OpenFileDialog dialog = new OpenFileDialog() { Filter = "Names (*.csv)|*.csv|All files (*.*)|*.*", InitialDirectory = MainWindow.telemetryDirectory };
             if (dialog.ShowDialog() != true)
                 return;
-            string[] lines = File.ReadAllLines(dialog.FileName);
+            ReadNamesFile(dialog.FileName, MainWindow.multiNames, MainWindow.multiNamesLong);
+            ShowMultiNames();
+        }
+
+        //Names file: one line per slot, "short;long" (or comma-separated, or the name alone, which then is the long name too)
+        private static void ReadNamesFile(string path, string[] names, string[] namesLong)
+        {
+            string[] lines = File.ReadAllLines(path);
             for (int i = 0; i < 22; i++)
             {
-                string[] parts = i < lines.Length ? lines[i].Split(';') : new string[0];
-                MainWindow.multiNames[i] = parts.Length > 0 ? parts[0].Trim() : "";
-                MainWindow.multiNamesLong[i] = parts.Length > 1 ? parts[1].Trim() : "";
+                string[] parts = i < lines.Length ? lines[i].Split(lines[i].Contains(';') ? ';' : ',') : new string[] { "" };
+                names[i] = parts[0].Trim();
+                namesLong[i] = parts.Length > 1 ? parts[1].Trim() : names[i];
             }
-            ShowMultiNames();
         }
 
         private void Button_SaveMulti(object sender, RoutedEventArgs e)
@@ -682,8 +680,8 @@ namespace TeamTelemetry_F1_2022
         {
             for (int i = 0; i < 22; i++)
             {
-                SlotBox("tb_DrvNam", i).Text = "DRV" + (i + 1).ToString("00");
-                SlotBox("tb_DrvNamLong", i).Text = "Driver " + (i + 1).ToString("00");
+                Slot<TextBox>("tb_DrvNam", i).Text = "DRV" + (i + 1).ToString("00");
+                Slot<TextBox>("tb_DrvNamLong", i).Text = "Driver " + (i + 1).ToString("00");
             }
         }
 
@@ -747,9 +745,11 @@ namespace TeamTelemetry_F1_2022
         {
             lb_MemUsage.Content = "Memory: " + (Process.GetCurrentProcess().WorkingSet64 / 1048576d).ToString("0.0") + " MB";
             lb_pDatabase.Content = "Database: " + (MainWindow.pDatabase ? "on" : "off") + " - " + MainWindow.pathDatabase;
-            lb_sessionIdName.Content = "Session ID: " + MainWindow.m_sessionUID + (MainWindow.sessionIdName == "" ? "" : " - " + MainWindow.sessionIdName);
+            ShowSessionIdName();
             ShowDebugLog();
         }
+
+        private void ShowSessionIdName() => lb_sessionIdName.Content = "Session ID: " + MainWindow.m_sessionUID + (MainWindow.sessionIdName == "" ? "" : " - " + MainWindow.sessionIdName);
 
         //The last lines of the debug file (shared read: the program keeps writing it)
         private void ShowDebugLog()
@@ -775,7 +775,7 @@ namespace TeamTelemetry_F1_2022
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             MainWindow.sessionIdName = txtSessionIdName.Text;
-            lb_sessionIdName.Content = "Session ID: " + MainWindow.m_sessionUID + (MainWindow.sessionIdName == "" ? "" : " - " + MainWindow.sessionIdName);
+            ShowSessionIdName();
         }
         #endregion
     }

@@ -114,8 +114,10 @@ namespace TeamTelemetry_F1_2022
             }
         }
 
+        private void txtServerName_Loaded(object sender, RoutedEventArgs e) => ShowServerFields();
+
         //Shows the ini's server values and the user's ID
-        private void txtServerName_Loaded(object sender, RoutedEventArgs e)
+        private void ShowServerFields()
         {
             txtServerName.Text = MainWindow.TThost;
             txtPortName.Text = MainWindow.port;
@@ -164,19 +166,13 @@ namespace TeamTelemetry_F1_2022
             UploadMultiNames(MainWindow.multiNames, MainWindow.multiNamesLong);
         }
 
-        //CSV: one line per slot, "name;long name" (or comma-separated, or the name alone)
+        //A names file (ReadNamesFile) uploaded as it is, without taking it into the slots
         private void Button_UploadMultiCSV(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { Filter = "CSV (*.csv)|*.csv|All files (*.*)|*.*" };
             if (dialog.ShowDialog() != true) return;
             string[] names = new string[22], namesLong = new string[22];
-            string[] lines = File.ReadAllLines(dialog.FileName);
-            for (int i = 0; i < 22; i++)
-            {
-                string[] parts = i < lines.Length ? lines[i].Split(lines[i].Contains(';') ? ';' : ',') : new string[] { "" };
-                names[i] = parts[0].Trim();
-                namesLong[i] = parts.Length > 1 ? parts[1].Trim() : names[i];
-            }
+            ReadNamesFile(dialog.FileName, names, namesLong);
             UploadMultiNames(names, namesLong);
         }
 

@@ -55,7 +55,7 @@ namespace TeamTelemetry_F1_2022
             string[] mapping = (string[])MainWindow.racingHubUsers.Clone();
             for (int i = 0; i < 22; i++)
             {
-                ComboBox cmb = (ComboBox)FindName("cmb_Drv" + (i + 1));
+                ComboBox cmb = Slot<ComboBox>("cmb_Drv", i);
                 cmb.ItemsSource = new List<string>(users);
                 cmb.SelectedItem = users.Contains(mapping[i] ?? "") ? mapping[i] : "";
             }

@@ -1,5 +1,3 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -23,17 +21,12 @@ namespace TeamTelemetry_F1_2022
             ShowMeasurementDiskUsage();
         }
 
-        private void lb_Measurement_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
-        {
-            Directory.CreateDirectory(MainWindow.pathMeasString);
-            // Opens the measurement folder in Explorer.
-            Process.Start(new ProcessStartInfo() { FileName = "explorer.exe", Arguments = MainWindow.pathMeasString, UseShellExecute = true });
-        }
+        private void lb_Measurement_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) => OpenFolder(MainWindow.pathMeasString);
 
         /// <summary>
         /// Shows the measurement folder and the size of the recordings in it.
         /// </summary>
-        public void ShowMeasurementDiskUsage()
+        private void ShowMeasurementDiskUsage()
         {
             tb_measurementLocation.Content = MainWindow.pathMeasString;
             long bytes = 0;

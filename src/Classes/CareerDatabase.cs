@@ -87,14 +87,6 @@ namespace TeamTelemetry_F1_2022.Classes
             TopSpeedTrap REAL, DriverName TEXT, StartReaction REAL, TyreWearSuperSoftAvrg REAL, TyreWearWetAvrg REAL,
             FastestLapCar INTEGER, ProgramVersion TEXT, TtId INTEGER, Online INTEGER);";
 
-        // F1 22 team ids 0..9 (current teams); other ids are written as their number
-        static readonly string[] teams = { "Mercedes", "Ferrari", "Red Bull Racing", "Williams", "Aston Martin", "Alpine", "Alpha Tauri", "Haas", "McLaren", "Alfa Romeo" };
-
-        public static string TeamName(int teamId)
-        {
-            return teamId >= 0 && teamId < teams.Length ? teams[teamId] : "Team " + teamId;
-        }
-
         /// <summary>
         /// pathDatabase is a folder (the splash sets ...\Database) or a file chosen in the
         /// Preferences. A folder, or a new path without extension, gets the default file inside it.

@@ -13,7 +13,6 @@ namespace TeamTelemetry_F1_2022.Classes
         public byte m_packetId;
         public ulong m_sessionUID;
         public float m_sessionTime;
-        public uint m_frameIdentifier;
         public byte m_playerCarIndex;
     }
 
@@ -24,7 +23,7 @@ namespace TeamTelemetry_F1_2022.Classes
 
     public class CarMotionData
     {
-        public float m_worldPositionX, m_worldPositionY, m_worldPositionZ;
+        public float m_worldPositionX, m_worldPositionZ;
         public float m_gForceLateral, m_gForceLongitudinal, m_gForceVertical, m_yaw, m_pitch, m_roll;
     }
 
@@ -50,7 +49,7 @@ namespace TeamTelemetry_F1_2022.Classes
     {
         public byte m_weather, m_totalLaps, m_sessionType, m_formula, m_networkGame, m_numWeatherForecastSamples, m_aiDifficulty, m_sessionLength;
         public sbyte m_trackTemperature, m_airTemperature, m_trackId;
-        public ushort m_trackLength, m_sessionTimeLeft, m_sessionDuration;
+        public ushort m_trackLength, m_sessionTimeLeft;
         public WeatherForecastSample[] m_weatherForecastSamples = new WeatherForecastSample[56];
         public uint m_seasonLinkIdentifier, m_weekendLinkIdentifier, m_sessionLinkIdentifier;
     }
@@ -74,14 +73,14 @@ namespace TeamTelemetry_F1_2022.Classes
     {
         public string m_eventStringCode = "";
         public byte vehicleIdx, otherVehicleIdx, penaltyType, infringementType, time, lapNum, placesGained, numLights;
-        public byte isOverallFastestInSession, isDriverFastestInSession, fastestVehicleIdxInSession;
+        public byte isOverallFastestInSession, fastestVehicleIdxInSession;
         public float lapTime, speed, fastestSpeedInSession;
         public uint buttonStatus;
     }
 
     public class ParticipantData
     {
-        public byte m_aiControlled, m_driverId, m_networkId, m_teamId, m_raceNumber, m_nationality;
+        public byte m_driverId, m_teamId, m_raceNumber;
         public string m_name = "";
     }
 
@@ -187,7 +186,7 @@ namespace TeamTelemetry_F1_2022.Classes
                 return null;
             }
             var r = new Reader(data, 0);
-            var h = new PacketHeader { m_packetFormat = r.U16(0), m_packetId = r.U8(5), m_sessionUID = r.U64(6), m_sessionTime = r.F32(14), m_frameIdentifier = r.U32(18), m_playerCarIndex = r.U8(22) };
+            var h = new PacketHeader { m_packetFormat = r.U16(0), m_packetId = r.U8(5), m_sessionUID = r.U64(6), m_sessionTime = r.F32(14), m_playerCarIndex = r.U8(22) };
             if (h.m_packetFormat != PacketFormat)
             {
                 error = "UDP packet ignored: packet format " + h.m_packetFormat + " (expected " + PacketFormat + ")";
@@ -230,7 +229,7 @@ namespace TeamTelemetry_F1_2022.Classes
                 var r = new Reader(d, HeaderSize + i * 60);
                 p.m_carMotionData[i] = new CarMotionData
                 {
-                    m_worldPositionX = r.F32(0), m_worldPositionY = r.F32(4), m_worldPositionZ = r.F32(8),
+                    m_worldPositionX = r.F32(0), m_worldPositionZ = r.F32(8),
                     m_gForceLateral = r.F32(36), m_gForceLongitudinal = r.F32(40), m_gForceVertical = r.F32(44),
                     m_yaw = r.F32(48), m_pitch = r.F32(52), m_roll = r.F32(56)
                 };
@@ -253,7 +252,7 @@ namespace TeamTelemetry_F1_2022.Classes
             {
                 m_weather = r.U8(24), m_trackTemperature = r.S8(25), m_airTemperature = r.S8(26), m_totalLaps = r.U8(27),
                 m_trackLength = r.U16(28), m_sessionType = r.U8(30), m_trackId = r.S8(31), m_formula = r.U8(32),
-                m_sessionTimeLeft = r.U16(33), m_sessionDuration = r.U16(35), m_networkGame = r.U8(149), m_numWeatherForecastSamples = r.U8(150),
+                m_sessionTimeLeft = r.U16(33), m_networkGame = r.U8(149), m_numWeatherForecastSamples = r.U8(150),
                 m_aiDifficulty = r.U8(600), m_seasonLinkIdentifier = r.U32(601), m_weekendLinkIdentifier = r.U32(605),
                 m_sessionLinkIdentifier = r.U32(609), m_sessionLength = r.U8(631)
             };
@@ -298,7 +297,7 @@ namespace TeamTelemetry_F1_2022.Classes
                     p.penaltyType = r.U8(0); p.infringementType = r.U8(1); p.vehicleIdx = r.U8(2); p.otherVehicleIdx = r.U8(3);
                     p.time = r.U8(4); p.lapNum = r.U8(5); p.placesGained = r.U8(6); break;
                 case "SPTP":
-                    p.vehicleIdx = r.U8(0); p.speed = r.F32(1); p.isOverallFastestInSession = r.U8(5); p.isDriverFastestInSession = r.U8(6);
+                    p.vehicleIdx = r.U8(0); p.speed = r.F32(1); p.isOverallFastestInSession = r.U8(5);
                     p.fastestVehicleIdxInSession = r.U8(7); p.fastestSpeedInSession = r.F32(8); break;
                 case "STLG": p.numLights = r.U8(0); break;
                 case "BUTN": p.buttonStatus = r.U32(0); break;
@@ -316,7 +315,7 @@ namespace TeamTelemetry_F1_2022.Classes
                 int n = Array.IndexOf(d, (byte)0, o + 7, 48) - (o + 7);
                 p.m_participants[i] = new ParticipantData
                 {
-                    m_aiControlled = r.U8(0), m_driverId = r.U8(1), m_networkId = r.U8(2), m_teamId = r.U8(3), m_raceNumber = r.U8(5), m_nationality = r.U8(6),
+                    m_driverId = r.U8(1), m_teamId = r.U8(3), m_raceNumber = r.U8(5),
                     m_name = Encoding.UTF8.GetString(d, o + 7, n < 0 ? 48 : n)
                 };
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace TeamTelemetry_F1_2022.Classes
 {
@@ -24,39 +25,32 @@ namespace TeamTelemetry_F1_2022.Classes
         public byte m_era;             // m_formula: 0 F1 Modern, 1 F1 Classic, 2 F2 ...
         public byte m_sessionLength;
         public byte m_sessionType;
-        public byte m_weather;
-        public byte m_totalLaps;
-        public int m_trackLength;
         public int m_sessionTimeLeft;  // seconds
         public sbyte m_trackTemperature;
         public sbyte m_airTemperature;
         public uint m_seasonLinkIdentifier, m_weekendLinkIdentifier, m_sessionLinkIdentifier;
         public byte m_aiDifficulty;
         public byte m_networkGame;     // 1 online session
-        public WeatherForecastSample[] m_weatherForecastSample = NewForecast();
+        public WeatherForecastSample[] m_weatherForecastSample = Enumerable.Range(0, 56).Select(i => new WeatherForecastSample()).ToArray();
         public bool weatherAvailable;
         public bool sprintRace;        // weekend with R (sprint) and R2 (race)
 
         // participants: names by car index; m_driverIdAbr[car] is the slot of its name in driverName/driverAbr
         public int m_num_cars_calc;
-        public int[] m_driverIdAbr = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21 };
-        public string[] driverName = NewNames();
-        public string[] driverAbr = NewNames();
+        public int[] m_driverIdAbr = Enumerable.Range(0, 22).ToArray();
+        public string[] driverName = Enumerable.Repeat("", 22).ToArray();
+        public string[] driverAbr = Enumerable.Repeat("", 22).ToArray();
         public byte[] m_teamId = new byte[22];
         public ObservableCollection<RivalNameItem> RivalNameItems = new ObservableCollection<RivalNameItem>();
 
         // lap data, current values per car
-        public int[] m_Platz = NewPlatz();    // race position (1..22) -> car index, -1 empty
+        public int[] m_Platz = new int[23];    // race position (1..22) -> car index, -1 empty
         public byte[] m_carPosition = new byte[22];
         public byte[] m_currentLapNum = new byte[22];
         public byte[] m_gridPosition = new byte[22];
         public byte[] m_resultStatus = new byte[22];
         public byte[] m_numPitStops = new byte[22];
-        public byte[] m_pitStatus = new byte[22];
         public byte[] m_penalties = new byte[22];   // seconds still to be added
-        public float[] m_lapDistance = new float[22];
-        public float[] m_totalDistance = new float[22];
-        public double[] m_currentLapTime = new double[22];
 
         // per completed lap [car, lap]
         public int[] data_lap = new int[22];     // last completed lap
@@ -103,19 +97,16 @@ namespace TeamTelemetry_F1_2022.Classes
         public int[] m_s_zaehlerBestLapTime = new int[22];
 
         // live car telemetry / status / damage
-        public int[] m_speed = new int[22];                       // km/h
         public int[,] m_tyresSurfaceTemperature = new int[22, 4]; // RL, RR, FL, FR
         public int[,] m_tyresInnerTemperature = new int[22, 4];
         public int[] m_engineTemperature = new int[22];
         public double m_enginePower;                              // player, kW at the wheels: mass * longitudinal acceleration * speed
         public float[,] m_tyresWear = new float[22, 4];           // RL, RR, FL, FR (%)
         public float[] m_fuelInTank = new float[22];
-        public float[] m_ersStoreEnergy = new float[22];
         public byte[] m_visualTyreCompound = new byte[22];
-        public byte[] m_tyresAgeLaps = new byte[22];
 
         // final classification and race facts
-        public byte[] m_finalPosition = new byte[22], m_finalNumLaps = new byte[22], m_finalPoints = new byte[22], m_finalPitStops = new byte[22];
+        public byte[] m_finalPosition = new byte[22], m_finalPoints = new byte[22];
         public byte[] m_finalPenaltiesTime = new byte[22], m_finalNumPenalties = new byte[22];
         public double[] m_finalBestLapTime = new double[22], m_finalTotalRaceTime = new double[22];
         public int[] m_overtakes = new int[22];
@@ -154,27 +145,6 @@ namespace TeamTelemetry_F1_2022.Classes
         private PacketMotionData? lastMotion;
         private static readonly string[] penaltyTypes = { "Drive through", "Stop go", "Grid penalty", "Penalty reminder", "Time penalty", "Warning", "Disqualified", "Removed from formation lap", "Parked too long timer", "Tyre regulations", "This lap invalidated", "This and next lap invalidated", "This lap invalidated without reason", "This and next lap invalidated without reason", "This and previous lap invalidated", "This and previous lap invalidated without reason", "Retired", "Black flag timer" };
 
-        private static WeatherForecastSample[] NewForecast()
-        {
-            var w = new WeatherForecastSample[56];
-            for (int i = 0; i < 56; i++) w[i] = new WeatherForecastSample();
-            return w;
-        }
-
-        private static string[] NewNames()
-        {
-            var n = new string[22];
-            Array.Fill(n, "");
-            return n;
-        }
-
-        private static int[] NewPlatz()
-        {
-            var p = new int[23];
-            Array.Fill(p, -1);
-            return p;
-        }
-
         // writes a decoded packet into the live state (the program calls it on the UI thread)
         public void Apply(F1Packet packet)
         {
@@ -206,7 +176,7 @@ namespace TeamTelemetry_F1_2022.Classes
         {
             foreach (Array a in new Array[] { data_lap, data_s1, data_s2, data_s3, data_lapTime, data_invalid, data_topSpeed, data_tyres, data_tyresWear, data_fuel, data_ersDeployed, data_fullLoad, data_coasting, data_KPIsteer,
                 temp_bestS1R, temp_bestS2R, temp_bestS3R, temp_bestLap, m_car_topSpeed, m_car_topSpeedF1, m_s_zaehlerBestLapTime, m_overtakes, m_lapsLeading, m_leadingDistance,
-                m_finalPosition, m_finalNumLaps, m_finalPoints, m_finalPitStops, m_finalPenaltiesTime, m_finalNumPenalties, m_finalBestLapTime, m_finalTotalRaceTime,
+                m_finalPosition, m_finalPoints, m_finalPenaltiesTime, m_finalNumPenalties, m_finalBestLapTime, m_finalTotalRaceTime,
                 data_tyreWearHardLaps, data_tyreWearMediumLaps, data_tyreWearSoftLaps, data_tyreWearSuperSoftLaps, data_tyreWearInterLaps, data_tyreWearWetLaps,
                 data_tyreWearHardWear, data_tyreWearHardSum, data_tyreWearHardAvrg, data_tyreWearHardMin, data_tyreWearHardMax, data_tyreWearMediumWear, data_tyreWearMediumSum, data_tyreWearMediumAvrg, data_tyreWearMediumMin, data_tyreWearMediumMax,
                 data_tyreWearSoftWear, data_tyreWearSoftSum, data_tyreWearSoftAvrg, data_tyreWearSoftMin, data_tyreWearSoftMax, data_tyreWearSuperSoftWear, data_tyreWearSuperSoftSum, data_tyreWearSuperSoftAvrg, data_tyreWearSuperSoftMin, data_tyreWearSuperSoftMax,
@@ -224,7 +194,7 @@ namespace TeamTelemetry_F1_2022.Classes
             sessionEndDone = false;
         }
 
-        private bool IsRace() => m_sessionType >= 10 && m_sessionType <= 12;
+        public bool IsRace() => m_sessionType >= 10 && m_sessionType <= 12;
 
         private string CarName(int car) => car < 22 && driverName[car] != "" ? driverName[car] : "Car " + car;
 
@@ -234,9 +204,6 @@ namespace TeamTelemetry_F1_2022.Classes
             m_era = p.m_formula;
             m_sessionLength = p.m_sessionLength;
             m_sessionType = p.m_sessionType;
-            m_weather = p.m_weather;
-            m_totalLaps = p.m_totalLaps;
-            m_trackLength = p.m_trackLength;
             m_sessionTimeLeft = p.m_sessionTimeLeft;
             m_trackTemperature = p.m_trackTemperature;
             m_airTemperature = p.m_airTemperature;
@@ -274,7 +241,7 @@ namespace TeamTelemetry_F1_2022.Classes
         }
 
         // three capital letters of the last name: "Max Verstappen" -> "VER"
-        public static string Abbreviation(string name)
+        private static string Abbreviation(string name)
         {
             string[] parts = name.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return "";
@@ -327,16 +294,13 @@ namespace TeamTelemetry_F1_2022.Classes
                 m_gridPosition[i] = l.m_gridPosition;
                 m_resultStatus[i] = l.m_resultStatus;
                 m_numPitStops[i] = l.m_numPitStops;
-                m_pitStatus[i] = l.m_pitStatus;
                 m_penalties[i] = l.m_penalties;
-                m_lapDistance[i] = l.m_lapDistance;
-                m_totalDistance[i] = l.m_totalDistance;
-                m_currentLapTime[i] = l.m_currentLapTimeInMS / 1000.0;
-                AddTracePoint(i, l.m_lapDistance, m_currentLapTime[i]);
+                double lapTime = l.m_currentLapTimeInMS / 1000.0;
+                AddTracePoint(i, l.m_lapDistance, lapTime);
                 if (i == m_playerCarIndex)
                 {
                     playerSample.sector = l.m_sector;
-                    playerSample.lapTime = m_currentLapTime[i];
+                    playerSample.lapTime = lapTime;
                     playerSample.lapDistance = l.m_lapDistance;
                 }
             }
@@ -415,18 +379,34 @@ namespace TeamTelemetry_F1_2022.Classes
             return true;
         }
 
-        // per-lap wear by visual compound (F1: 16 soft, 17 medium, 18 hard, 7 inter, 8 wet; F2: 19 super soft, 20 soft, 21 medium, 22 hard, 15 wet)
+        // visual compound -> 0 Hard, 1 Medium, 2 Soft, 3 SuperSoft, 4 Inter, 5 Wet, -1 other
+        // (F1: 16 soft, 17 medium, 18 hard, 7 inter, 8 wet; F2: 19 super soft, 20 soft, 21 medium, 22 hard, 15 wet)
+        public static int CompoundSeries(int visual)
+        {
+            switch (visual)
+            {
+                case 18: case 22: return 0;
+                case 17: case 21: return 1;
+                case 16: case 20: return 2;
+                case 19: return 3;
+                case 7: return 4;
+                case 8: case 15: return 5;
+                default: return -1;
+            }
+        }
+
+        // per-lap wear by compound
         private void TyreWearStatistics(int car, int compound, double lapWear, double wear)
         {
             if (double.IsNaN(lapWear) || lapWear < 0) return;   // first lap seen or tyres changed in the lap
-            switch (compound)
+            switch (CompoundSeries(compound))
             {
-                case 16: case 20: AddWear(data_tyreWearSoftLaps, data_tyreWearSoftWear, data_tyreWearSoftSum, data_tyreWearSoftAvrg, data_tyreWearSoftMin, data_tyreWearSoftMax, car, lapWear, wear); break;
-                case 17: case 21: AddWear(data_tyreWearMediumLaps, data_tyreWearMediumWear, data_tyreWearMediumSum, data_tyreWearMediumAvrg, data_tyreWearMediumMin, data_tyreWearMediumMax, car, lapWear, wear); break;
-                case 18: case 22: AddWear(data_tyreWearHardLaps, data_tyreWearHardWear, data_tyreWearHardSum, data_tyreWearHardAvrg, data_tyreWearHardMin, data_tyreWearHardMax, car, lapWear, wear); break;
-                case 19: AddWear(data_tyreWearSuperSoftLaps, data_tyreWearSuperSoftWear, data_tyreWearSuperSoftSum, data_tyreWearSuperSoftAvrg, data_tyreWearSuperSoftMin, data_tyreWearSuperSoftMax, car, lapWear, wear); break;
-                case 7: AddWear(data_tyreWearInterLaps, data_tyreWearInterWear, data_tyreWearInterSum, data_tyreWearInterAvrg, data_tyreWearInterMin, data_tyreWearInterMax, car, lapWear, wear); break;
-                case 8: case 15: AddWear(data_tyreWearWetLaps, data_tyreWearWetWear, data_tyreWearWetSum, data_tyreWearWetAvrg, data_tyreWearWetMin, data_tyreWearWetMax, car, lapWear, wear); break;
+                case 0: AddWear(data_tyreWearHardLaps, data_tyreWearHardWear, data_tyreWearHardSum, data_tyreWearHardAvrg, data_tyreWearHardMin, data_tyreWearHardMax, car, lapWear, wear); break;
+                case 1: AddWear(data_tyreWearMediumLaps, data_tyreWearMediumWear, data_tyreWearMediumSum, data_tyreWearMediumAvrg, data_tyreWearMediumMin, data_tyreWearMediumMax, car, lapWear, wear); break;
+                case 2: AddWear(data_tyreWearSoftLaps, data_tyreWearSoftWear, data_tyreWearSoftSum, data_tyreWearSoftAvrg, data_tyreWearSoftMin, data_tyreWearSoftMax, car, lapWear, wear); break;
+                case 3: AddWear(data_tyreWearSuperSoftLaps, data_tyreWearSuperSoftWear, data_tyreWearSuperSoftSum, data_tyreWearSuperSoftAvrg, data_tyreWearSuperSoftMin, data_tyreWearSuperSoftMax, car, lapWear, wear); break;
+                case 4: AddWear(data_tyreWearInterLaps, data_tyreWearInterWear, data_tyreWearInterSum, data_tyreWearInterAvrg, data_tyreWearInterMin, data_tyreWearInterMax, car, lapWear, wear); break;
+                case 5: AddWear(data_tyreWearWetLaps, data_tyreWearWetWear, data_tyreWearWetSum, data_tyreWearWetAvrg, data_tyreWearWetMin, data_tyreWearWetMax, car, lapWear, wear); break;
             }
         }
 
@@ -459,7 +439,6 @@ namespace TeamTelemetry_F1_2022.Classes
             for (int i = 0; i < 22; i++)
             {
                 CarTelemetryData t = p.m_carTelemetryData[i];
-                m_speed[i] = t.m_speed;
                 if (t.m_speed > m_car_topSpeed[i]) m_car_topSpeed[i] = t.m_speed;
                 if (t.m_speed > lapTopSpeed[i]) lapTopSpeed[i] = t.m_speed;
                 telFrames[i]++;
@@ -514,9 +493,7 @@ namespace TeamTelemetry_F1_2022.Classes
             {
                 CarStatusData s = p.m_carStatusData[i];
                 m_fuelInTank[i] = s.m_fuelInTank;
-                m_ersStoreEnergy[i] = s.m_ersStoreEnergy;
                 m_visualTyreCompound[i] = s.m_visualTyreCompound;
-                m_tyresAgeLaps[i] = s.m_tyresAgeLaps;
                 lastErsDeployed[i] = s.m_ersDeployedThisLap;
             }
         }
@@ -537,10 +514,8 @@ namespace TeamTelemetry_F1_2022.Classes
                 FinalClassificationData f = p.m_classificationData[i];
                 if (i >= p.m_numCars) { m_finalPosition[i] = 0; continue; }
                 m_finalPosition[i] = f.m_position;
-                m_finalNumLaps[i] = f.m_numLaps;
                 m_gridPosition[i] = f.m_gridPosition;
                 m_finalPoints[i] = f.m_points;
-                m_finalPitStops[i] = f.m_numPitStops;
                 m_resultStatus[i] = f.m_resultStatus;
                 m_finalBestLapTime[i] = f.m_bestLapTimeInMS / 1000.0;
                 m_finalTotalRaceTime[i] = f.m_totalRaceTime;

@@ -43,25 +43,14 @@ namespace TeamTelemetry_F1_2022.Classes
         public void Set(string key, int value) => values[key] = value.ToString(CultureInfo.InvariantCulture);
         public void Set(string key, uint value) => values[key] = value.ToString(CultureInfo.InvariantCulture);
         public void Set(string key, double value) => values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-        public void Set(string key, string[] array)
+        public void Set(string key, string[] array) => SetAll(key, array, Set);
+        public void Set(string key, int[] array) => SetAll(key, array, Set);
+        public void Set(string key, bool[] array) => SetAll(key, array, Set);
+        public void Set(string key, double[] array) => SetAll(key, array, Set);
+        private static void SetAll<T>(string key, T[] array, Action<string, T> set)
         {
             for (int i = 0; i < array.Length; i++)
-                Set(key + "." + i, array[i]);
-        }
-        public void Set(string key, int[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                Set(key + "." + i, array[i]);
-        }
-        public void Set(string key, bool[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                Set(key + "." + i, array[i]);
-        }
-        public void Set(string key, double[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                Set(key + "." + i, array[i]);
+                set(key + "." + i, array[i]);
         }
 
         public string Get(string key, string def) => values.TryGetValue(key, out string? v) ? v : def;
@@ -77,25 +66,14 @@ namespace TeamTelemetry_F1_2022.Classes
         public double Get(string key, double def) => double.TryParse(Get(key, ""), NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : def;
 
         //Arrays are filled in place: an entry missing in the file keeps its current value
-        public void Get(string key, string[] array)
+        public void Get(string key, string[] array) => GetAll(key, array, Get);
+        public void Get(string key, int[] array) => GetAll(key, array, Get);
+        public void Get(string key, bool[] array) => GetAll(key, array, Get);
+        public void Get(string key, double[] array) => GetAll(key, array, Get);
+        private static void GetAll<T>(string key, T[] array, Func<string, T, T> get)
         {
             for (int i = 0; i < array.Length; i++)
-                array[i] = Get(key + "." + i, array[i]);
-        }
-        public void Get(string key, int[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                array[i] = Get(key + "." + i, array[i]);
-        }
-        public void Get(string key, bool[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                array[i] = Get(key + "." + i, array[i]);
-        }
-        public void Get(string key, double[] array)
-        {
-            for (int i = 0; i < array.Length; i++)
-                array[i] = Get(key + "." + i, array[i]);
+                array[i] = get(key + "." + i, array[i]);
         }
     }
 }

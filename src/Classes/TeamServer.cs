@@ -22,22 +22,8 @@ namespace TeamTelemetry_F1_2022.Classes
         //1 = the server knows this id with this key, 2 = timeout, 0 = wrong key or no connection
         public int CheckUserPW(int ttId, string ttKey)
         {
-            try
-            {
-                using (MySqlConnection conn = new MySqlConnection(connString))
-                {
-                    conn.Open();
-                    MySqlCommand cmd = new MySqlCommand("SELECT COUNT(*) FROM Users WHERE ttId = @ttId AND ttKey = @ttKey;", conn);
-                    cmd.Parameters.AddWithValue("@ttId", ttId);
-                    cmd.Parameters.AddWithValue("@ttKey", ttKey);
-                    return Convert.ToInt64(cmd.ExecuteScalar()) == 1 ? 1 : 0;
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("checkUserPW: " + ex.Message);
-                return IsTimeout(ex) ? 2 : 0;
-            }
+            return Run("checkUserPW", conn => Convert.ToInt64(Command(conn, "SELECT COUNT(*) FROM Users WHERE ttId = @ttId AND ttKey = @ttKey;",
+                ("@ttId", ttId), ("@ttKey", ttKey)).ExecuteScalar()) == 1 ? 1 : 0, ex => IsTimeout(ex) ? 2 : 0);
         }
 
         private static bool IsTimeout(Exception? ex)
@@ -56,23 +42,14 @@ namespace TeamTelemetry_F1_2022.Classes
         public List<int> GetUserList()
         {
             List<int> ids = new List<int>();
-            try
+            return Run("GetUserList", conn =>
             {
-                using (MySqlConnection conn = new MySqlConnection(connString))
+                using (MySqlDataReader reader = Command(conn, "SELECT ttId FROM Users ORDER BY ttId;").ExecuteReader())
                 {
-                    conn.Open();
-                    MySqlCommand cmd = new MySqlCommand("SELECT ttId FROM Users ORDER BY ttId;", conn);
-                    using (MySqlDataReader reader = cmd.ExecuteReader())
-                    {
-                        while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetInt64(0)));
-                    }
+                    while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetInt64(0)));
                 }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("GetUserList: " + ex.Message);
-            }
-            return ids;
+                return ids;
+            }, ex => ids);
         }
 
         //Records the signed-in start on the user's row
@@ -91,22 +68,12 @@ namespace TeamTelemetry_F1_2022.Classes
         //Creates the user: the server issues the id (AUTO_INCREMENT). 0 on no connection.
         public int CreateUser(string ttKey)
         {
-            try
+            return Run("CreateUser", conn =>
             {
-                using (MySqlConnection conn = new MySqlConnection(connString))
-                {
-                    conn.Open();
-                    MySqlCommand cmd = new MySqlCommand("INSERT INTO Users (ttKey, dateCreated) VALUES (@ttKey, NOW());", conn);
-                    cmd.Parameters.AddWithValue("@ttKey", ttKey);
-                    cmd.ExecuteNonQuery();
-                    return (int)cmd.LastInsertedId;
-                }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("CreateUser: " + ex.Message);
-                return 0;
-            }
+                MySqlCommand cmd = Command(conn, "INSERT INTO Users (ttKey, dateCreated) VALUES (@ttKey, NOW());", ("@ttKey", ttKey));
+                cmd.ExecuteNonQuery();
+                return (int)cmd.LastInsertedId;
+            }, ex => 0);
         }
 
         //The player's bests of a session; the hall-of-fame upload marks the row, the online upload keeps it current
@@ -126,113 +93,93 @@ namespace TeamTelemetry_F1_2022.Classes
             List<int> ids = friendIds.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                 .Select(x => int.TryParse(x, out int id) ? id : 0).Where(id => id > 0).Distinct().ToList();
             if (ids.Count == 0) return null;
-            try
+            return Run<double[]?>("FriendBest", conn =>
             {
-                using (MySqlConnection conn = new MySqlConnection(connString))
+                MySqlCommand cmd = Command(conn, "SELECT lapTime, s1, s2, s3 FROM LapTimes WHERE trackId = @trackId AND ttId IN (" +
+                    string.Join(",", ids.Select((id, i) => "@f" + i)) + ") AND lapTime > 0 ORDER BY lapTime LIMIT 1;",
+                    ids.Select((id, i) => ("@f" + i, (object)id)).Append(("@trackId", trackId)).ToArray());
+                using (MySqlDataReader reader = cmd.ExecuteReader())
                 {
-                    conn.Open();
-                    MySqlCommand cmd = new MySqlCommand("SELECT lapTime, s1, s2, s3 FROM LapTimes WHERE trackId = @trackId AND ttId IN (" +
-                        string.Join(",", ids.Select((id, i) => "@f" + i)) + ") AND lapTime > 0 ORDER BY lapTime LIMIT 1;", conn);
-                    cmd.Parameters.AddWithValue("@trackId", trackId);
-                    for (int i = 0; i < ids.Count; i++) cmd.Parameters.AddWithValue("@f" + i, ids[i]);
-                    using (MySqlDataReader reader = cmd.ExecuteReader())
-                    {
-                        if (!reader.Read()) return null;
-                        return new double[] { reader.GetDouble(0), reader.GetDouble(1), reader.GetDouble(2), reader.GetDouble(3) };
-                    }
+                    if (!reader.Read()) return null;
+                    return new double[] { reader.GetDouble(0), reader.GetDouble(1), reader.GetDouble(2), reader.GetDouble(3) };
                 }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("FriendBest: " + ex.Message);
-                return null;
-            }
+            }, ex => null);
         }
 
         //The slot names (short and long) under a session ID; replaces what was there
         public bool UploadNames(string sessionId, string[] names, string[] namesLong, int ttId)
         {
-            try
+            return Run("UploadNames", conn =>
             {
-                using (MySqlConnection conn = new MySqlConnection(connString))
+                using (MySqlTransaction tr = conn.BeginTransaction())
                 {
-                    conn.Open();
-                    using (MySqlTransaction tr = conn.BeginTransaction())
+                    void InTransaction(string sql, params (string name, object value)[] parameters)
                     {
-                        MySqlCommand del = new MySqlCommand("DELETE FROM MultiplayerNames WHERE sessionId = @sessionId;", conn, tr);
-                        del.Parameters.AddWithValue("@sessionId", sessionId);
-                        del.ExecuteNonQuery();
-                        for (int i = 0; i < names.Length && i < 22; i++)
-                        {
-                            MySqlCommand cmd = new MySqlCommand("INSERT INTO MultiplayerNames (sessionId, slot, name, nameLong, ttId, dateEntered) " +
-                                "VALUES (@sessionId, @slot, @name, @nameLong, @ttId, NOW());", conn, tr);
-                            cmd.Parameters.AddWithValue("@sessionId", sessionId);
-                            cmd.Parameters.AddWithValue("@slot", i);
-                            cmd.Parameters.AddWithValue("@name", names[i] ?? "");
-                            cmd.Parameters.AddWithValue("@nameLong", i < namesLong.Length ? namesLong[i] ?? "" : "");
-                            cmd.Parameters.AddWithValue("@ttId", ttId);
-                            cmd.ExecuteNonQuery();
-                        }
-                        tr.Commit();
+                        MySqlCommand cmd = Command(conn, sql, parameters);
+                        cmd.Transaction = tr;
+                        cmd.ExecuteNonQuery();
                     }
+                    InTransaction("DELETE FROM MultiplayerNames WHERE sessionId = @sessionId;", ("@sessionId", sessionId));
+                    for (int i = 0; i < names.Length && i < 22; i++)
+                    {
+                        InTransaction("INSERT INTO MultiplayerNames (sessionId, slot, name, nameLong, ttId, dateEntered) VALUES (@sessionId, @slot, @name, @nameLong, @ttId, NOW());",
+                            ("@sessionId", sessionId), ("@slot", i), ("@name", names[i] ?? ""), ("@nameLong", i < namesLong.Length ? namesLong[i] ?? "" : ""), ("@ttId", ttId));
+                    }
+                    tr.Commit();
                 }
                 return true;
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("UploadNames: " + ex.Message);
-                return false;
-            }
+            }, ex => false);
         }
 
         //Fills the slots stored under a session ID; false when none are stored or no connection
         public bool FetchNames(string sessionId, string[] names, string[] namesLong)
         {
             bool found = false;
-            try
+            return Run("FetchNames", conn =>
             {
-                using (MySqlConnection conn = new MySqlConnection(connString))
+                using (MySqlDataReader reader = Command(conn, "SELECT slot, name, nameLong FROM MultiplayerNames WHERE sessionId = @sessionId;", ("@sessionId", sessionId)).ExecuteReader())
                 {
-                    conn.Open();
-                    MySqlCommand cmd = new MySqlCommand("SELECT slot, name, nameLong FROM MultiplayerNames WHERE sessionId = @sessionId;", conn);
-                    cmd.Parameters.AddWithValue("@sessionId", sessionId);
-                    using (MySqlDataReader reader = cmd.ExecuteReader())
+                    while (reader.Read())
                     {
-                        while (reader.Read())
-                        {
-                            int slot = reader.GetInt32(0);
-                            if (slot < 0 || slot >= names.Length) continue;
-                            names[slot] = reader.GetString(1);
-                            if (slot < namesLong.Length) namesLong[slot] = reader.GetString(2);
-                            found = true;
-                        }
+                        int slot = reader.GetInt32(0);
+                        if (slot < 0 || slot >= names.Length) continue;
+                        names[slot] = reader.GetString(1);
+                        if (slot < namesLong.Length) namesLong[slot] = reader.GetString(2);
+                        found = true;
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("FetchNames: " + ex.Message);
-            }
-            return found;
+                return found;
+            }, ex => found);
         }
 
         //Opens, runs one parameterised statement; rows affected, -1 on no connection
         private int Execute(string sql, params (string name, object value)[] parameters)
+        {
+            return Run("TeamServer", conn => Command(conn, sql, parameters).ExecuteNonQuery(), ex => -1);
+        }
+
+        private static MySqlCommand Command(MySqlConnection conn, string sql, params (string name, object value)[] parameters)
+        {
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            foreach (var p in parameters) cmd.Parameters.AddWithValue(p.name, p.value);
+            return cmd;
+        }
+
+        //Opens a connection and does the work on it; on no connection or an error, logs it and gives fail's value
+        private T Run<T>(string name, Func<MySqlConnection, T> work, Func<Exception, T> fail)
         {
             try
             {
                 using (MySqlConnection conn = new MySqlConnection(connString))
                 {
                     conn.Open();
-                    MySqlCommand cmd = new MySqlCommand(sql, conn);
-                    foreach (var p in parameters) cmd.Parameters.AddWithValue(p.name, p.value);
-                    return cmd.ExecuteNonQuery();
+                    return work(conn);
                 }
             }
             catch (Exception ex)
             {
-                Console.WriteLine("TeamServer: " + ex.Message);
-                return -1;
+                Console.WriteLine(name + ": " + ex.Message);
+                return fail(ex);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace TeamTelemetry_F1_2022.Classes
             if (live.m_resultStatus[car] >= 4 && live.m_resultStatus[car] < statusNames.Length) return statusNames[live.m_resultStatus[car]];
             int reference = pos == 1 ? -1 : live.m_Platz[interval ? pos - 1 : 1];
             if (reference < 0) return "";
-            if (live.m_sessionType < 10 || live.m_sessionType > 12)
+            if (!live.IsRace())
                 return live.temp_bestLap[car] > 0 && live.temp_bestLap[reference] > 0 ? delta(live.temp_bestLap[car] - live.temp_bestLap[reference]) : "";
             int laps = live.data_lap[car];
             if (laps == 0 || live.data_lap[reference] < laps) return "";

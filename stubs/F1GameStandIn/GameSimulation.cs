@@ -210,7 +210,6 @@ namespace F1GameStandIn
                 w.U8(24, st.Position); w.U8(25, st.LapNum); w.U8(28, st.Sector); w.U8(29, st.Invalid ? 1 : 0);
                 w.U8(34, s.Cars[c].Grid); w.U8(35, st.Finished ? 0 : 4); w.U8(36, st.Finished ? 3 : 2);
             }
-            w.At(24 + 22 * 43); w.U8(0, 255); w.U8(1, 255);
             return w.Data;
         }
 
@@ -236,7 +235,6 @@ namespace F1GameStandIn
                 double[] pressures = { setup.RearLeftTyrePressure, setup.RearRightTyrePressure, setup.FrontLeftTyrePressure, setup.FrontRightTyrePressure };
                 for (int k = 0; k < 4; k++) w.F32(40 + k * 4, pressures[k] + (v > 0 ? 1.5 : 0));
             }
-            w.At(24 + 22 * 60); w.U8(0, 255); w.U8(1, 255);
             return w.Data;
         }
 
@@ -249,11 +247,7 @@ namespace F1GameStandIn
                 double lapFrac = cur[c].Progress - cur[c].LapsDone;
                 w.At(24 + c * 47);
                 w.F32(5, car.StartFuel - car.FuelPerLap * cur[c].Progress);
-                w.F32(9, 110);
-                w.U8(25, car.Tyre >= 16 && car.Tyre <= 18 ? car.Tyre + 1 : car.Tyre);   // actual: soft C4, medium C3, hard C2
                 w.U8(26, car.Tyre);
-                w.U8(27, cur[c].LapsDone);
-                w.F32(29, 4000000 - 0.5 * car.ErsPerLap * lapFrac);
                 w.F32(42, car.ErsPerLap * lapFrac);
             }
             return w.Data;
@@ -276,14 +270,14 @@ namespace F1GameStandIn
             var w = Header(1, t, frame);
             w.U8(24, s.Weather); w.U8(25, s.TrackTemperature); w.U8(26, s.AirTemperature);
             w.U8(27, n > 0 ? s.Cars.Max(c => c.Laps.Count) : 0); w.U16(28, s.TrackLength); w.U8(30, s.SessionType); w.U8(31, s.TrackId); w.U8(32, s.Formula);
-            w.U16(33, Math.Max(0, s.SessionDuration - (int)Math.Max(0, t))); w.U16(35, s.SessionDuration); w.U8(37, 80);
+            w.U16(33, Math.Max(0, s.SessionDuration - (int)Math.Max(0, t)));
             int nf = Math.Min(s.WeatherForecast.Count, 56);
             w.U8(150, nf);
             for (int i = 0; i < nf; i++)
             {
                 var f = s.WeatherForecast[i];
                 w.At(151 + i * 8);
-                w.U8(0, f.SessionType); w.U8(1, f.TimeOffset); w.U8(2, f.Weather); w.U8(3, f.TrackTemperature); w.U8(4, 2); w.U8(5, f.AirTemperature); w.U8(6, 2); w.U8(7, f.RainPercentage);
+                w.U8(0, f.SessionType); w.U8(1, f.TimeOffset); w.U8(2, f.Weather); w.U8(3, f.TrackTemperature); w.U8(5, f.AirTemperature); w.U8(7, f.RainPercentage);
             }
             w.At(0);
             w.U8(600, s.AiDifficulty); w.U32(601, s.SeasonLinkIdentifier); w.U32(605, s.WeekendLinkIdentifier); w.U32(609, s.SessionLinkIdentifier);
@@ -299,9 +293,8 @@ namespace F1GameStandIn
             {
                 var car = s.Cars[c];
                 w.At(25 + c * 56);
-                w.U8(0, car.AiControlled); w.U8(1, car.DriverId); w.U8(2, c); w.U8(3, car.Team); w.U8(5, car.RaceNumber); w.U8(6, car.Nationality);
+                w.U8(3, car.Team);
                 w.Text(7, car.Name, 48);
-                w.U8(55, 1);
             }
             return w.Data;
         }
@@ -329,7 +322,7 @@ namespace F1GameStandIn
             var laps = s.Cars[c].Laps;
             int done = Math.Min(cur[c].LapsDone, 100);
             double best = BestLap(c, done);
-            w.U8(24, c); w.U8(25, Math.Min(cur[c].Finished ? done : done + 1, 100)); w.U8(26, 1);
+            w.U8(24, c); w.U8(25, Math.Min(cur[c].Finished ? done : done + 1, 100));
             w.U8(27, best > 0 ? laps.FindIndex(l => !l.Invalid && l.Time == best) + 1 : 0);
             for (int k = 0; k < done; k++)
             {
@@ -337,7 +330,6 @@ namespace F1GameStandIn
                 w.At(31 + k * 11);
                 w.U32(0, Ms(l.Time)); w.U16(4, (int)Ms(l.S1)); w.U16(6, (int)Ms(l.S2)); w.U16(8, (int)Ms(l.S3)); w.U8(10, l.Invalid ? 0x0E : 0x0F);
             }
-            w.At(31 + 1100); w.U8(0, 255); w.U8(1, (s.Cars[c].Tyre >= 16 && s.Cars[c].Tyre <= 18 ? s.Cars[c].Tyre + 1 : s.Cars[c].Tyre)); w.U8(2, s.Cars[c].Tyre);
             return w.Data;
         }
 
@@ -350,9 +342,8 @@ namespace F1GameStandIn
                 var car = s.Cars[c];
                 int pos = end[c].Position;
                 w.At(25 + c * 45);
-                w.U8(0, pos); w.U8(1, end[c].LapsDone); w.U8(2, car.Grid); w.U8(3, race && pos <= 10 ? points[pos - 1] : 0); w.U8(4, 0);
+                w.U8(0, pos); w.U8(1, end[c].LapsDone); w.U8(2, car.Grid); w.U8(3, race && pos <= 10 ? points[pos - 1] : 0);
                 w.U8(5, end[c].Finished ? 3 : 2); w.U32(6, Ms(BestLap(c, end[c].LapsDone))); w.F64(10, race ? lapStart[c][end[c].LapsDone] : 0);
-                w.U8(20, 1); w.U8(21, car.Tyre >= 16 && car.Tyre <= 18 ? car.Tyre + 1 : car.Tyre); w.U8(29, car.Tyre); w.U8(37, end[c].LapsDone);
             }
             return w.Data;
         }

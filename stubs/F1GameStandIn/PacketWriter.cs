@@ -7,7 +7,6 @@ namespace F1GameStandIn
 {
     public class PacketWriter
     {
-        public const int HeaderSize = 24;
         // full size of each packet id 0..11
         public static readonly int[] Sizes = { 1464, 632, 972, 40, 1257, 1102, 1347, 1058, 1015, 1191, 948, 1155 };
 

@@ -30,7 +30,7 @@ namespace F1GameStandIn
     public class CarScenario
     {
         public string Name = "";
-        public int Team, DriverId = 255, RaceNumber, Nationality, AiControlled = 1, Grid, Tyre = 17;   // Tyre: visual compound
+        public int Team, Grid, Tyre = 17;   // Tyre: visual compound
         public double StartFuel = 10, FuelPerLap = 1.5, TyreWearPerLap = 2, ErsPerLap = 3000000, Reaction = 0.25;   // Reaction: seconds standing after lights out
         public Setup Setup = new Setup();
         public List<LapScenario> Laps = new List<LapScenario>();

@@ -10,25 +10,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
-
 namespace LiveCharts
 {
-    public interface IChartValues : IList
+    public class ChartValues<T> : ObservableCollection<T>
     {
     }
 
-    public class ChartValues<T> : ObservableCollection<T>, IChartValues
-    {
-    }
-
-    public interface ISeriesView
-    {
-        string Title { get; set; }
-        IChartValues Values { get; set; }
-        int ScalesYAt { get; set; }
-    }
-
-    public class SeriesCollection : ObservableCollection<ISeriesView>
+    public class SeriesCollection : ObservableCollection<LiveCharts.Wpf.Series>
     {
     }
 }
@@ -57,10 +45,10 @@ namespace LiveCharts.Wpf
         public static readonly Geometry Diamond = Geometry.Parse("M 0.5,0 L 1,0.5 L 0.5,1 L 0,0.5 Z");
     }
 
-    public abstract class Series : FrameworkElement, LiveCharts.ISeriesView
+    public abstract class Series : FrameworkElement
     {
         public string Title { get; set; } = "";
-        public IChartValues Values { get; set; } = new ChartValues<double>();
+        public IList Values { get; set; } = new ChartValues<double>();
         public Brush? Stroke { get; set; }
         public Brush? Fill { get; set; }
         public double StrokeThickness { get; set; } = 2;
@@ -161,7 +149,7 @@ namespace LiveCharts.Wpf
 
         private void Watch(IList? series)
         {
-            foreach (LiveCharts.ISeriesView s in series ?? new List<LiveCharts.ISeriesView>())
+            foreach (Series s in series ?? new List<Series>())
             {
                 if (s.Values is System.Collections.Specialized.INotifyCollectionChanged values)
                     values.CollectionChanged += (o, e) => InvalidateVisual();
@@ -179,7 +167,7 @@ namespace LiveCharts.Wpf
         }
 
         // x and y of every point of one series: a ScatterPoint gives both, any other value is y at its index.
-        private static IEnumerable<Point> PointsOf(LiveCharts.ISeriesView s)
+        private static IEnumerable<Point> PointsOf(Series s)
         {
             int i = 0;
             foreach (object v in s.Values)
@@ -213,7 +201,7 @@ namespace LiveCharts.Wpf
             for (int axisIndex = 0; axisIndex < Math.Max(1, AxisY.Count); axisIndex++)
             {
                 Axis? yAxis = AxisY.Count > axisIndex ? AxisY[axisIndex] : null;
-                var onAxis = all.Where(a => (a.s is Series ws ? ws.ScalesYAt : 0) == axisIndex).ToList();
+                var onAxis = all.Where(a => a.s.ScalesYAt == axisIndex).ToList();
                 var (yMin, yMax) = Range(yAxis, onAxis.SelectMany(a => a.pts).Select(p => p.Y));
                 Point ToScreen(Point p) => new Point((p.X - xMin) / (xMax - xMin) * w, h - (p.Y - yMin) / (yMax - yMin) * h);
                 if (yAxis != null)
@@ -228,9 +216,8 @@ namespace LiveCharts.Wpf
                 }
                 foreach (var (s, pts) in onAxis)
                 {
-                    var ws = s as Series;
-                    Brush brush = ws?.Stroke ?? ws?.Fill ?? Brushes.CornflowerBlue;
-                    var pen = new Pen(brush, Math.Max(1, ws?.StrokeThickness ?? 1));
+                    Brush brush = s.Stroke ?? s.Fill ?? Brushes.CornflowerBlue;
+                    var pen = new Pen(brush, Math.Max(1, s.StrokeThickness));
                     if (s is ScatterSeries sc)
                     {
                         foreach (Point p in pts)
@@ -244,7 +231,7 @@ namespace LiveCharts.Wpf
                         foreach (Point p in pts)
                         {
                             Point top = ToScreen(p), bottom = ToScreen(new Point(p.X, Math.Max(yMin, 0)));
-                            dc.DrawRectangle(ws?.Fill ?? brush, null, new Rect(top.X - barWidth / 2, Math.Min(top.Y, bottom.Y), barWidth * 0.8, Math.Abs(bottom.Y - top.Y)));
+                            dc.DrawRectangle(s.Fill ?? brush, null, new Rect(top.X - barWidth / 2, Math.Min(top.Y, bottom.Y), barWidth * 0.8, Math.Abs(bottom.Y - top.Y)));
                         }
                     }
                     else
