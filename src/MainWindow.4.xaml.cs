@@ -42,7 +42,7 @@ namespace TeamTelemetry_F1_2022
         private const int VehicleSampleCount = 120;     // seconds shown in the vehicle charts
         private static int lastTyreWarningLap = -1;
         // F1 22 team ids 0..9
-        private static readonly string[] liveTeamColors = { "#00D2BE", "#DC0000", "#0600EF", "#005AFF", "#006F62", "#0090FF", "#2B4562", "#FFFFFF", "#FF8700", "#900000" };
+        internal static readonly string[] liveTeamColors = { "#00D2BE", "#DC0000", "#0600EF", "#005AFF", "#006F62", "#0090FF", "#2B4562", "#FFFFFF", "#FF8700", "#900000" };
         private static readonly BrushConverter brushConverter = new BrushConverter();
 
         // Started once from the MainWindow constructor

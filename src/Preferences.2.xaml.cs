@@ -23,9 +23,6 @@ namespace TeamTelemetry_F1_2022
             "Right Stick Up", "Right Stick Down", "Special", "UDP Action 1", "UDP Action 2", "UDP Action 3", "UDP Action 4", "UDP Action 5", "UDP Action 6",
             "UDP Action 7", "UDP Action 8", "UDP Action 9", "UDP Action 10", "UDP Action 11", "UDP Action 12" };
 
-        //F1 22 team colours by m_teamId (0..9)
-        private static readonly string[] teamColors = { "#00D2BE", "#DC0000", "#0600EF", "#005AFF", "#006F62", "#0090FF", "#2B4562", "#FFFFFF", "#FF8700", "#900000" };
-
         //The update host the splash reads: pages and the installer
         private const string pageUrl = "http://updates.example/Team_2022/";
 
@@ -625,7 +622,7 @@ namespace TeamTelemetry_F1_2022
                 bool active = i < MainWindow.m_num_cars_calc;
                 Slot<Label>("lb_DrvNam", i).Content = active ? MainWindow.driverName[i] : (i + 1).ToString();
                 int team = MainWindow.m_teamId[i];
-                Slot<System.Windows.Shapes.Rectangle>("rec_Drv", i).Fill = active && team < teamColors.Length ? ToBrush(teamColors[team]) : Brushes.Transparent;
+                Slot<System.Windows.Shapes.Rectangle>("rec_Drv", i).Fill = active && team < MainWindow.liveTeamColors.Length ? ToBrush(MainWindow.liveTeamColors[team]) : Brushes.Transparent;
             }
             List<string> duplicates = MainWindow.driverName.Take(MainWindow.m_num_cars_calc).GroupBy(n => n).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
             lb_duplicateDrivers.Content = duplicates.Count == 0 ? "No duplicate drivers" : "Duplicate drivers: " + string.Join(", ", duplicates);
