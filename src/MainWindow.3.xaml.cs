@@ -14,6 +14,7 @@ namespace TeamTelemetry_F1_2022
         private static LiveTelemetry? liveTelemetry;
         public static LiveTelemetry live => liveTelemetry ??= NewLiveTelemetry();
         public static long packetsReceived;
+        private static double drivenFraction;
         private static UdpClient? udpClient;
 
         #region Live state from telemetry
@@ -190,7 +191,8 @@ namespace TeamTelemetry_F1_2022
                 // the player's session is over: database, results file, hall of fame, ini (driven distance)
                 SessionEnded = () => { CareerInsertSession(); SaveSessionResults(); UploadHallOfFame(); WriteIniFile(); },
                 NewSession = FetchMultiplayerNames,
-                Driven = metres => TT_DistanceDriven += metres,
+                // whole metres for the ini and the survey; the fraction waits for the next packet
+                Driven = metres => { drivenFraction += metres; TT_DistanceDriven += (long)drivenFraction; drivenFraction %= 1; },
                 // multiplayer renames of the Preferences window
                 Rename = car => pRename && !string.IsNullOrEmpty(multiNames[car]) ? multiNames[car] : null,
             };

@@ -149,7 +149,6 @@ namespace TeamTelemetry_F1_2022
                     triggerRaceTable = false;
                     windowRaceTimingTable.LstNamesTemp.ItemsSource = TimingRows();
                 }
-                if (windowVehicleStatus.IsVisible) windowVehicleStatus.UpdateSetup();
                 if (!pTab || !windowTab.IsVisible) return;
 
                 // a tab just shown is drawn at once

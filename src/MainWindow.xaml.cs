@@ -52,7 +52,7 @@ namespace TeamTelemetry_F1_2022
         public static bool pOffline = false;
         public static int TT_AppStarted = 0;
         public static int TT_Crashes = 0;
-        public static double TT_DistanceDriven = 0;     // metres
+        public static long TT_DistanceDriven = 0;       // whole metres
         public static int TT_SurveyDone = 0;
 
         //Setup export (tab window)
@@ -75,7 +75,7 @@ namespace TeamTelemetry_F1_2022
             { "66", "Portimao", "Portugal" }, { "50", "Jeddah", "Saudi Arabia" }, { "57", "Miami", "USA" } };
         public static string[] sessionLength = { "None", "", "Very Short", "Short", "Medium", "Medium Long", "Long", "Full" };
         public static string[] mSession2 = { "Unknown", "P1", "P2", "P3", "Short P", "Q1", "Q2", "Q3", "Short Q", "OSQ", "R", "R2", "R3", "Time Trial" };
-        public static string[] mSessionEra = { "Modern", "Classic", "F2", "Generic" };
+        public static string[] mSessionEra = { "Modern", "Classic", "F2", "Generic", "Beta", "Supercars", "Esports", "F2 2021" };
         public static string[] mResultStatus = { "Invalid", "Inactive", "Active", "Finished", "DNF", "Disqualified", "Not classified", "Retired" };
         // Visual tyre compound -> image (the art itself is not part of this program: blank placeholders)
         public static string[] mTyreImg = CreateTyreImages();
@@ -222,7 +222,7 @@ namespace TeamTelemetry_F1_2022
                     case "pOffline": pOffline = value == "True"; break;
                     case "TT_AppStarted": int.TryParse(value, out TT_AppStarted); break;
                     case "TT_Crashes": int.TryParse(value, out TT_Crashes); break;
-                    case "TT_DistanceDriven": double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out TT_DistanceDriven); break;
+                    case "TT_DistanceDriven": long.TryParse(value, out TT_DistanceDriven); break;
                     case "TT_SurveyDone": int.TryParse(value, out TT_SurveyDone); break;
                 }
             }
@@ -241,7 +241,7 @@ namespace TeamTelemetry_F1_2022
                 "pOffline=" + pOffline,
                 "TT_AppStarted=" + TT_AppStarted,
                 "TT_Crashes=" + TT_Crashes,
-                "TT_DistanceDriven=" + TT_DistanceDriven.ToString("0", CultureInfo.InvariantCulture),
+                "TT_DistanceDriven=" + TT_DistanceDriven,
                 "TT_SurveyDone=" + TT_SurveyDone });
         }
         #endregion

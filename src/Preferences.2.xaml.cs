@@ -143,11 +143,15 @@ namespace TeamTelemetry_F1_2022
             ckb_racingHub.IsChecked = MainWindow.pRacingHub;
             tb_racingHubKey.Text = MainWindow.racingHubKey;
             ckb_autoSaveResult.IsChecked = MainWindow.pAutoSaveResult;
+            // The saved slot->user mapping, until the users are fetched
+            if (cmb_Drv1.ItemsSource == null) ShowRacingHubUsers(MainWindow.racingHubUsers.Where(u => !string.IsNullOrEmpty(u)).Distinct().ToList());
 
             ShowMultiNames();
             pChk_Rename.IsChecked = MainWindow.pRename;
+            // Each box's TextChanged stores both boxes, so the creator is kept before the filter is shown
+            string creator = MainWindow.multiCreator;
             tb_pMultiPlayerNameFilter.Text = MainWindow.multiNameFilter;
-            tb_pMultiPlayerCreator.Text = MainWindow.multiCreator;
+            tb_pMultiPlayerCreator.Text = creator;
             pChk_FetchAutomatic.IsChecked = MainWindow.pFetchAutomatic;
             tb_sessionID.Text = MainWindow.multiSessionId;
 
@@ -423,6 +427,7 @@ namespace TeamTelemetry_F1_2022
         //Opens the tab window on the PC benchmark view
         private void Button_Benchmark(object sender, RoutedEventArgs e)
         {
+            MainWindow.pTab = true;
             MainWindow.windowTab.tab_info.SelectedItem = MainWindow.windowTab.tab_Benchmark;
             MainWindow.windowTab.Show();
             MainWindow.windowTab.Activate();

@@ -19,16 +19,10 @@ namespace TeamTelemetry_F1_2022
         private void ckb_autoSave_Checked(object sender, RoutedEventArgs e) => MainWindow.pAutoSaveResult = true;
         private void ckb_autoSave_Unchecked(object sender, RoutedEventArgs e) => MainWindow.pAutoSaveResult = false;
 
-        // Shared by ckb_racingHub and ckb_autoSaveResult, told apart by the sender: shows the current settings
+        // Shared by ckb_racingHub and ckb_autoSaveResult, told apart by the sender: the auto-save box shows the results folder
         private void ckb_racingHub_Loaded(object sender, RoutedEventArgs e)
         {
-            if (sender == ckb_autoSaveResult)
-            {
-                ckb_autoSaveResult.ToolTip = MainWindow.pathResultString;
-                return;
-            }
-            // The saved slot->user mapping, until the users are fetched
-            if (cmb_Drv1.ItemsSource == null) ShowRacingHubUsers(MainWindow.racingHubUsers.Where(u => !string.IsNullOrEmpty(u)).Distinct().ToList());
+            if (sender == ckb_autoSaveResult) ckb_autoSaveResult.ToolTip = MainWindow.pathResultString;
         }
 
         // Fetches the league's users with the key and fills the 22 slot combos

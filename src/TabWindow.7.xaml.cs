@@ -574,6 +574,8 @@ namespace TeamTelemetry_F1_2022
             getSeasonIdTable();
             List<string> comboboxItems = MainWindow.CareerSessionIdTable.Values.ToList();
             (sender as ComboBox).ItemsSource = comboboxItems;
+            // Starts on "All", so Refresh loads every row before a season is picked
+            if ((sender as ComboBox).SelectedItem == null) (sender as ComboBox).SelectedItem = "All";
         }
         private void cmb_CareerSessionId_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

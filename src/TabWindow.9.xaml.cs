@@ -10,10 +10,10 @@ namespace TeamTelemetry_F1_2022
     {
         /// <summary>
         /// Loads a lap the recorder wrote (MainWindow.RecordSample). A .gz file is unpacked next
-        /// to itself with Decompress first. Lap distance, world position, sector and suspension
-        /// velocity stay one entry per sample (ConvertTrackData and the histograms read them up
-        /// to laengeMessung1); every other channel is put on the one-metre grid with
-        /// PrepareOptimizer, which sets distance, as updateDiagram1/2/3 and the rival view read it.
+        /// to itself with Decompress first. Every channel, lap distance too, is put on the
+        /// one-metre grid with PrepareOptimizer against a copy of the recorded lap distance, and
+        /// laengeMessung1 is the grid's length, distance, so the rival view, ConvertTrackData and
+        /// the histograms read the same whole lap as updateDiagram1/2/3.
         /// </summary>
         public void LoadMeasurement(string path)
         {
@@ -39,7 +39,6 @@ namespace TeamTelemetry_F1_2022
             }
 
             int n = Math.Min(samples.Count, mR_lapDistance.Length);
-            laengeMessung1 = n;
             MainWindow.SimpleDebugText("LoadMeasurement: " + path + " samples: " + n);
 
             double[] Raw(double[] buffer, Func<MeasurementSample, double> channel)
@@ -47,16 +46,17 @@ namespace TeamTelemetry_F1_2022
                 for (int i = 0; i < n; i++) buffer[i] = channel(samples[i]);
                 return buffer;
             }
-            double[] Grid(double[] buffer, Func<MeasurementSample, double> channel) => PrepareOptimizer(Raw(buffer, channel), mR_lapDistance, n);
+            double[] lapDistance = Raw(new double[mR_lapDistance.Length], s => s.lapDistance);
+            double[] Grid(double[] buffer, Func<MeasurementSample, double> channel) => PrepareOptimizer(Raw(buffer, channel), lapDistance, n);
 
-            mR_lapDistance = Raw(mR_lapDistance, s => s.lapDistance);
-            m_world_x = Raw(m_world_x, s => s.worldX);
-            m_world_z = Raw(m_world_z, s => s.worldZ);
-            mR_sector = Raw(mR_sector, s => s.sector);
-            mR_susVelFL = Raw(mR_susVelFL, s => s.susVelFL);
-            mR_susVelFR = Raw(mR_susVelFR, s => s.susVelFR);
-            mR_susVelRL = Raw(mR_susVelRL, s => s.susVelRL);
-            mR_susVelRR = Raw(mR_susVelRR, s => s.susVelRR);
+            mR_lapDistance = Grid(mR_lapDistance, s => s.lapDistance);
+            m_world_x = Grid(m_world_x, s => s.worldX);
+            m_world_z = Grid(m_world_z, s => s.worldZ);
+            mR_sector = Grid(mR_sector, s => s.sector);
+            mR_susVelFL = Grid(mR_susVelFL, s => s.susVelFL);
+            mR_susVelFR = Grid(mR_susVelFR, s => s.susVelFR);
+            mR_susVelRL = Grid(mR_susVelRL, s => s.susVelRL);
+            mR_susVelRR = Grid(mR_susVelRR, s => s.susVelRR);
 
             mR_Lap_t = Grid(mR_Lap_t, s => s.lapTime);
             mR_engine = Grid(mR_engine, s => s.engine);
@@ -99,6 +99,7 @@ namespace TeamTelemetry_F1_2022
             mR_wheelSpeedFR = Grid(mR_wheelSpeedFR, s => s.wheelSpeedFR);
             mR_wheelSpeedRL = Grid(mR_wheelSpeedRL, s => s.wheelSpeedRL);
             mR_wheelSpeedRR = Grid(mR_wheelSpeedRR, s => s.wheelSpeedRR);
+            laengeMessung1 = distance;
         }
     }
 }

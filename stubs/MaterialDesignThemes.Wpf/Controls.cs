@@ -1,5 +1,6 @@
 // Stand-in for MaterialDesignThemes.Wpf (not served by any registry here): only the members the
-// program calls. Icon art is not rebuilt: PackIcon is a blank placeholder.
+// program calls. Icon art is not rebuilt: PackIcon draws its area and its kind's name.
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -16,14 +17,28 @@ namespace MaterialDesignThemes.Wpf
         Close
     }
 
+    // Has no template: it draws its area with the background, so WPF hit-tests it and it takes
+    // mouse clicks, and writes the name of its kind inside.
     public class PackIcon : Control
     {
         public static readonly DependencyProperty KindProperty = DependencyProperty.Register(
-            nameof(Kind), typeof(PackIconKind), typeof(PackIcon), new PropertyMetadata(PackIconKind.None));
+            nameof(Kind), typeof(PackIconKind), typeof(PackIcon),
+            new FrameworkPropertyMetadata(PackIconKind.None, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public PackIcon()
         {
-            Background = Brushes.Transparent;   // so the blank icon still takes mouse clicks
+            Background = Brushes.Transparent;
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            var area = new Rect(RenderSize);
+            dc.DrawRectangle(Background, new Pen(Foreground, 1), area);
+            var name = new FormattedText(Kind.ToString(), CultureInfo.CurrentUICulture, FlowDirection.LeftToRight,
+                new Typeface("Segoe UI"), 8, Foreground, VisualTreeHelper.GetDpi(this).PixelsPerDip);
+            dc.PushClip(new RectangleGeometry(area));
+            dc.DrawText(name, new Point((area.Width - name.Width) / 2, (area.Height - name.Height) / 2));
+            dc.Pop();
         }
 
         public PackIconKind Kind
