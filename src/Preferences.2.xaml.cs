@@ -24,7 +24,7 @@ namespace TeamTelemetry_F1_2022
             "UDP Action 7", "UDP Action 8", "UDP Action 9", "UDP Action 10", "UDP Action 11", "UDP Action 12" };
 
         //The update host the splash reads: pages and the installer
-        private const string pageUrl = "http://updates.example/Team_2022/";
+        private const string pageUrl = "https://updates.example/Team_2022/";
 
         #region Version
         /// <summary>

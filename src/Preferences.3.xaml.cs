@@ -25,7 +25,7 @@ namespace TeamTelemetry_F1_2022
 
         private static void RebuildConnString()
         {
-            MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=None";
+            MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=Required";
         }
 
         private void Button_Click_CreateID(object sender, RoutedEventArgs e)

@@ -35,6 +35,7 @@ namespace TeamTelemetry_F1_2022
 
             worker.DoWork += worker_DoWork;
             worker.ProgressChanged += worker_ProgressChanged;
+            worker.RunWorkerCompleted += worker_RunWorkerCompleted;
             worker.RunWorkerAsync();
         }
 
@@ -42,6 +43,7 @@ namespace TeamTelemetry_F1_2022
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
             int progress = 0;
+            Task changeLogTask = null, aboutTask = null;
             System.Threading.Thread.Sleep(180);
 
             Dispatcher.Invoke(new Action(() => 
@@ -93,8 +95,8 @@ namespace TeamTelemetry_F1_2022
                 //Write debug
                 MainWindow.pDebugInfo = true;
                 MainWindow.SimpleDebugText(System.DateTime.Now.ToString() + ": TeamTelemetry started - Version " + MainWindow.teamtelemetry_version + " ============");
-                changeLogTextRead();
-                aboutTextRead();
+                changeLogTask = changeLogTextRead();
+                aboutTask = aboutTextRead();
                 MainWindow.pDebugInfo = false;
 
                 //Migration old and therefore TT_2022 not existing
@@ -163,7 +165,7 @@ namespace TeamTelemetry_F1_2022
                 }
                 Console.WriteLine("CareerSeasonIDTable.csv loaded.");
                 Console.WriteLine("TeamTelemetry.ini loaded. Offline-Mode: " + MainWindow.pOffline.ToString());
-                MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=None";
+                MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=Required";
                 if (MainWindow.pOffline == true)
                 {
                     if (MessageBox.Show("Your are in Offline-mode. Do you want to enable it again?", "TeamTelemetry Decision", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
@@ -172,6 +174,8 @@ namespace TeamTelemetry_F1_2022
                     }
                 }
             }));
+            //Change log and proxy host must be loaded before they are read
+            Task.WaitAll(changeLogTask, aboutTask);
             //Update bar
             (sender as BackgroundWorker).ReportProgress(progress);
             System.Threading.Thread.Sleep(180);
@@ -214,7 +218,7 @@ namespace TeamTelemetry_F1_2022
 
                         MainWindow.TThost = MainWindow.TThostAbout;  //Should switch to Proxy after timeout
                                                                      //Refresh connectionstring
-                        MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=None";
+                        MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=Required";
                     }
                     else
                     {
@@ -224,7 +228,7 @@ namespace TeamTelemetry_F1_2022
 
                         MainWindow.TThost = MainWindow.TThostAbout;  //Should switch to Proxy after timeout
                                                                      //Refresh connectionstring
-                        MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=None";
+                        MainWindow.connString = "Server=" + MainWindow.TThost + ";Database=" + MainWindow.database + ";port=" + MainWindow.port + ";User Id=" + MainWindow.username + ";password=" + MainWindow.mysql_password + ";SslMode=Required";
                     }
                 }
             }));
@@ -292,7 +296,7 @@ namespace TeamTelemetry_F1_2022
             (sender as BackgroundWorker).ReportProgress(progress);
             System.Threading.Thread.Sleep(100);
 
-            if (changeLogLinesString.Length > 8)
+            if (changeLogLinesString.Length >= 16)
             {
                 MainWindow.versionWeb = changeLogLinesString.Substring(8, 8);
                 MainWindow.changeLogText = changeLogLinesString;
@@ -302,6 +306,17 @@ namespace TeamTelemetry_F1_2022
             (sender as BackgroundWorker).ReportProgress(progress);
 
 
+        }
+
+        private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            //Startup failed: show why and close, there is no main window
+            if (e.Error != null)
+            {
+                Console.WriteLine(e.Error.ToString());
+                MessageBox.Show("TeamTelemetry can't start.\n" + e.Error.Message, "TeamTelemetry");
+                this.Close();
+            }
         }
 
         private void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -315,17 +330,31 @@ namespace TeamTelemetry_F1_2022
             }
         }
 
-        private static async void changeLogTextRead()
+        private static async Task changeLogTextRead()
         {
-            changeLogLinesString = await DownloadPage("http://updates.example/Team_2022/changelog.txt");
+            try
+            {
+                changeLogLinesString = await DownloadPage("https://updates.example/Team_2022/changelog.txt");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
-        private static async void aboutTextRead()
+        private static async Task aboutTextRead()
         {
-            aboutLinesString = await DownloadPage("http://updates.example/Team_2022/about.txt");
-            List<string> aLineList = new List<string>(aboutLinesString.Split(new string[] { "\n" }, StringSplitOptions.TrimEntries));
-            MainWindow.TThostAbout = aLineList[0];
-            MainWindow.SimpleDebugText(System.DateTime.Now.ToString() + ": " + "Host Proxy: " + MainWindow.TThostAbout);
+            try
+            {
+                aboutLinesString = await DownloadPage("https://updates.example/Team_2022/about.txt");
+                List<string> aLineList = new List<string>(aboutLinesString.Split(new string[] { "\n" }, StringSplitOptions.TrimEntries));
+                MainWindow.TThostAbout = aLineList[0];
+                MainWindow.SimpleDebugText(System.DateTime.Now.ToString() + ": " + "Host Proxy: " + MainWindow.TThostAbout);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         private static async Task<string> DownloadPage(string url)

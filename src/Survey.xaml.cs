@@ -96,7 +96,7 @@ namespace TeamTelemetry_F1_2022
             if (chk_survey1.IsChecked == true) { useCase += "Driver;"; }
             if (chk_survey2.IsChecked == true) { useCase += "Engineer;"; }
             if (chk_survey3.IsChecked == true) { useCase += "Commentator;"; }
-            if (chk_survey4.IsChecked == true || tb_profession.Text != "my profession")
+            if (chk_survey4.IsChecked == true && tb_profession.Text != "my profession")
             {
                 useCase += tb_profession.Text;
             }
@@ -168,9 +168,9 @@ namespace TeamTelemetry_F1_2022
                     MainWindow.WriteIniFile();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                MessageBox.Show("Can't give feedback. Tt-server not reachable.");
+                MessageBox.Show("Can't give feedback.\n" + ex.Message);
             }
 
 

@@ -91,9 +91,9 @@ namespace TeamTelemetry_F1_2022
                     MainWindow.WriteIniFile();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                MessageBox.Show("Can't give feedback. Tt-server not reachable.");
+                MessageBox.Show("Can't give feedback.\n" + ex.Message);
             }
 
 

@@ -1,7 +1,8 @@
 #!/bin/sh
 # STAND-IN for the team server ("Tt services"): starts a local MariaDB on 127.0.0.1:3306 without
 # systemd, loads stubs/tt_server.sql and creates the database user of the TeamTelemetry.ini
-# defaults (database teamtelemetry, user tt_user, password tt_local). Safe to run twice.
+# defaults (database teamtelemetry, user tt_user, password tt_local), with TLS on a self-signed
+# certificate, since the program signs in with SslMode=Required. Safe to run twice.
 # Run as root: sh stubs/tt_server_start.sh
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
@@ -15,7 +16,15 @@ if ! mariadb-admin --protocol=tcp -h 127.0.0.1 -P 3306 ping >/dev/null 2>&1; the
     if [ ! -d /var/lib/mysql/mysql ]; then
         mariadb-install-db --user=mysql --datadir=/var/lib/mysql >/dev/null
     fi
-    nohup mysqld_safe --user=mysql --bind-address=127.0.0.1 --port=3306 >/dev/null 2>&1 &
+    SSL=/etc/mysql/tt_ssl
+    if [ ! -f $SSL/key.pem ]; then
+        mkdir -p $SSL
+        openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 \
+            -keyout $SSL/key.pem -out $SSL/cert.pem 2>/dev/null
+        chown -R mysql:mysql $SSL
+    fi
+    nohup mysqld_safe --user=mysql --bind-address=127.0.0.1 --port=3306 \
+        --ssl-cert=$SSL/cert.pem --ssl-key=$SSL/key.pem >/dev/null 2>&1 &
     i=0
     until mariadb-admin --protocol=tcp -h 127.0.0.1 -P 3306 ping >/dev/null 2>&1; do
         i=$((i + 1))

@@ -9,7 +9,7 @@ namespace TeamTelemetry_F1_2022.Tests
     // Needs the team server stand-in running: sh stubs/tt_server_start.sh (the TeamTelemetry.ini defaults)
     public class TeamServerTests
     {
-        const string Conn = "Server=127.0.0.1;Database=teamtelemetry;port=3306;User Id=tt_user;password=tt_local;SslMode=None";
+        const string Conn = "Server=127.0.0.1;Database=teamtelemetry;port=3306;User Id=tt_user;password=tt_local;SslMode=Required";
 
         [Fact]
         public void CreatedUserSignsInOnlyWithItsKey()
