@@ -15,13 +15,13 @@ namespace TeamTelemetry_F1_2022
     public partial class TabWindow : Window
     {
         // function to draw diagram for g-force vs. tyre temperature
-        private int drawScatter(double[] xDataValues, double[] yDataValues, int tempStart, int tempRange, int posGraph)
+        private string drawScatter(double[] xDataValues, double[] yDataValues, int tempStart, int tempRange, int posGraph)
         {
             // define variables for processing
             double[] tempMaxValuesY = new double[tempStart + tempRange];
             int endTemp = 0;
             int startTemp = 0;
-            int index = 0;
+            int index = -1;
 
             // Only the first tempRange slots are zeroed here, but bins are indexed by absolute
             // temperature (tempStart..tempStart+tempRange-1); C# already zero-fills new arrays, so
@@ -110,7 +110,7 @@ namespace TeamTelemetry_F1_2022
                     double x = p[0] + p[1] * i + p[2] * System.Math.Pow(i, 2) + p[3] * System.Math.Pow(i, 3) + p[4] * System.Math.Pow(i, 4) + p[5] * System.Math.Pow(i, 5);
 
                     // The peak only replaces the running best when the fitted load is above zero,
-                    // so a curve that stays at or below 0 g leaves the answer at tempStart.
+                    // so a curve that stays at or below 0 g finds no best temperature.
                     if (x > bestTyreTempTime)
                     {
                         // The peak offset is truncated to a whole degree; a peak at offset 17.8 is
@@ -131,8 +131,8 @@ namespace TeamTelemetry_F1_2022
             // filled, both offsets stay 0 and the axis spans tempStart - 5 to tempStart + 5.
             myTelemetryEPMGear.AxisX[0].MaxValue = System.Convert.ToDouble(tempStart + endTemp + 5);
 
-            //return best tyre temperature
-            return (tempStart + index);
+            //return best tyre temperature, "-" when there is none
+            return index < 0 ? "-" : (tempStart + index).ToString();
         }
 
         /// <summary>
@@ -184,8 +184,8 @@ namespace TeamTelemetry_F1_2022
                 }
             }
 
-            // If nothing matched, the axis runs from 98.8 to 0.2 because startTemp and max keep
-            // their initial values.
+            // If nothing matched, the axis spans the whole window.
+            if (startTemp > max) { startTemp = tempStart; max = tempStart + tempRange; }
             myTelemetryEPMGear.AxisX[0].MinValue = startTemp - 0.2;
             myTelemetryEPMGear.AxisX[0].MaxValue = max + 0.2;
 

@@ -117,7 +117,7 @@ namespace TeamTelemetry_F1_2022
                 // This is integer division, so the pixel gap between icons is truncated. For
                 // example, with 9 samples 620 / 8 gives 77, which puts the icons at x = 30, 107,
                 // 184 … 646.
-                double iDistance = 620 / (iTemp - 1);
+                double iDistance = 620 / Math.Max(iTemp - 1, 1);
 
                 for (int i = 0; i < 56; i++)
                 {
@@ -246,7 +246,7 @@ namespace TeamTelemetry_F1_2022
                 Position = 30.0d;
                 // iTemp now holds the sample count from the type-11 pass, so the icon spacing for
                 // the second chart is computed from that pass alone.
-                iDistance = 620 / (iTemp - 1);
+                iDistance = 620 / Math.Max(iTemp - 1, 1);
 
                 for (int i = 0; i < 56; i++)
                 {

@@ -404,15 +404,16 @@ namespace TeamTelemetry_F1_2022
                     }
                     catch
                     {
-                        // A read failure only shows this message. The export carries on and
-                        // rewrites the file below with whatever was read before the failure.
+                        // A read failure stops the export, so the saved setups are not overwritten
+                        // with whatever was read before the failure.
                         MessageBox.Show("Can't read file. " + myPath + " Is it corrupt? Please delete it and try again");
+                        return;
                     }
                 }
 
                 // This truncates the existing file. Earlier setups survive only because they were
                 // copied into the arrays above first, so the read must stay before this line.
-                StreamWriter outputFile = new StreamWriter(myPath);                            // write to csv file
+                using StreamWriter outputFile = new StreamWriter(myPath);                      // write to csv file
 
                 // The hour format " 00:" carries a literal space and colon, so 9:05 becomes " 09:"
                 // followed by "05".

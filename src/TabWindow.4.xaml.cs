@@ -77,7 +77,7 @@ namespace TeamTelemetry_F1_2022
             if (telemetryScenariosSelection1 == 0)           //Suspension
             {
                 // The minimum starts at 200 as its ceiling. Any suspension value at or above 200
-                // never lowers it, so the displayed minimum can exceed the real values.
+                // never lowers it.
                 suspMin = 200;
                 myTelemetry1.AxisY[0].Title = "Suspension in mm";
                 for (int i=1; i<distance; i++)
@@ -97,14 +97,15 @@ namespace TeamTelemetry_F1_2022
                     suspMax = Math.Max(suspMax, mR_susFR[i]);
 
                     // Zero readings are left out of the minimum, so a wheel with no data does not
-                    // pull it to 0. They still go into the sum and the average. If every reading
-                    // is zero, the minimum stays at its starting value of 200 and the axis range
-                    // becomes 190..10.
-                    if (mR_susRL[i] > 0) { suspMin = Math.Min(suspMin, mR_susRL[i]); }
-                    if (mR_susRR[i] > 0) { suspMin = Math.Min(suspMin, mR_susRR[i]); }
-                    if (mR_susFL[i] > 0) { suspMin = Math.Min(suspMin, mR_susFL[i]); }
-                    if (mR_susFR[i] > 0) { suspMin = Math.Min(suspMin, mR_susFR[i]); }
+                    // pull it to 0. They still go into the sum and the average.
+                    if (mR_susRL[i] != 0) { suspMin = Math.Min(suspMin, mR_susRL[i]); }
+                    if (mR_susRR[i] != 0) { suspMin = Math.Min(suspMin, mR_susRR[i]); }
+                    if (mR_susFL[i] != 0) { suspMin = Math.Min(suspMin, mR_susFL[i]); }
+                    if (mR_susFR[i] != 0) { suspMin = Math.Min(suspMin, mR_susFR[i]); }
                 }
+                // If every reading is zero, the minimum falls back to the maximum, so the axis
+                // range stays in order.
+                suspMin = Math.Min(suspMin, suspMax);
 
                 suspAvg = (suspAgg / (distance - 1) / 4);
                 lbDiagr1_Avg.Content = "Suspension Avg: " + suspAvg.ToString("0.0") + " mm";
@@ -295,9 +296,9 @@ namespace TeamTelemetry_F1_2022
 
                 // Shares of braking samples with slip on the front versus the rear. With front
                 // count 3 and rear count 1 this gives 75 % and 25 %. If neither count was raised
-                // the divisor is 0, so both results are NaN and the labels show NaN.
-                brakeWSFront = ((double)brakeWSFrontC / (double)(brakeWSFrontC + brakeWSRearC)) * 100;
-                brakeWSRear = ((double)brakeWSRearC / (double)(brakeWSFrontC + brakeWSRearC)) * 100;
+                // both are 0 %.
+                brakeWSFront = ((double)brakeWSFrontC / (double)Math.Max(brakeWSFrontC + brakeWSRearC, 1)) * 100;
+                brakeWSRear = ((double)brakeWSRearC / (double)Math.Max(brakeWSFrontC + brakeWSRearC, 1)) * 100;
                 lb_Telemetry1_label1.Content = "Wheel Slip Brake Front: " + brakeWSFront.ToString("0.0") + " %";
                 lb_Telemetry1_label2.Content = "Wheel Slip Brake Rear: " + brakeWSRear.ToString("0.0") + " %";
 
@@ -309,12 +310,10 @@ namespace TeamTelemetry_F1_2022
                 lbDiagr1_80.Content= "";
                 myTelemetry1.AxisY[0].Sections[0].Value = 0;
                 myTelemetry1.AxisY[0].Sections[0].SectionWidth = 0;
-                // The padding is proportional to the value, so its direction depends on the sign.
-                // With a min of -0.5 this gives -0.5 - (-0.1) = -0.4, which raises the lower bound
-                // above the minimum instead of lowering it. The max behaves the same way for
-                // negative values.
-                myTelemetry1.AxisY[0].MinValue = brakeMin - ((brakeMin * 0.2));
-                myTelemetry1.AxisY[0].MaxValue = brakeMax + ((brakeMax * 0.1));
+                // The padding is proportional to the size of the value, so with a min of -0.5 the
+                // lower bound is -0.5 - 0.1 = -0.6, below the minimum whatever its sign.
+                myTelemetry1.AxisY[0].MinValue = brakeMin - Math.Abs(brakeMin * 0.2);
+                myTelemetry1.AxisY[0].MaxValue = brakeMax + Math.Abs(brakeMax * 0.1);
                 
             }
             else if (telemetryScenariosSelection1 == 5)        // Wheel Speed

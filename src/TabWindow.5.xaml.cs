@@ -64,6 +64,7 @@ namespace TeamTelemetry_F1_2022
             {
                 myTelemetry3.AxisY[0].Title = "Engine Speed";
                 myTelemetry3.AxisY[1].Title = "Gear";
+                myTelemetry3.AxisY[1].Visibility = Visibility.Visible;
                 SeriesCollectionTelemetry3[0].ScalesYAt = 0;
                 // Gear needs its own axis because its small values would be flattened against the
                 // engine speed scale of thousands.

@@ -412,8 +412,7 @@ namespace TeamTelemetry_F1_2022
                         });
                     }
 
-                    // If an exception happens earlier, this line is skipped and the reader stays
-                    // open. The next load replaces it.
+                    // If an exception happens earlier, the catch below closes the reader.
                     MainWindow.sqlite_datareader.Close();
 
                     lb_Overtakes.Content = "Overtakes: " + sumOvertakes.ToString("0");
@@ -423,6 +422,7 @@ namespace TeamTelemetry_F1_2022
             {
                 // Any failure stops the loop part way through. The labels below still show the
                 // totals built from the rows read so far.
+                MainWindow.sqlite_datareader?.Close();
                 MessageBox.Show("Database has an error. " + ex.Message);
             }
 

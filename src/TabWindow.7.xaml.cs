@@ -30,7 +30,7 @@ namespace TeamTelemetry_F1_2022
             var tempBenchmarkFile1 = new Microsoft.Win32.OpenFileDialog();
             tempBenchmarkFile1.Filter = "*.csv|*.csv";
 
-            var benchmarkDir = @"C:\%userprofile%\Player\AppData\Local\AMD\CN";
+            var benchmarkDir = Environment.ExpandEnvironmentVariables(@"%userprofile%\AppData\Local\AMD\CN");
             tempBenchmarkFile1.InitialDirectory = benchmarkDir;
             tempBenchmarkFile1.Filter = "*.csv|*.csv";
 
@@ -45,11 +45,13 @@ namespace TeamTelemetry_F1_2022
 
                 LoadBenchmark1(tempBenchmarkPath1);
             }
+            // A cancelled dialog leaves the charts and labels as they are.
+            else
+            {
+                return;
+            }
 
             #region Reset 
-            // The series are cleared and refilled even when the dialog is cancelled. They are then
-            // rebuilt from whatever the mB1_ arrays and benchmarkCounter1 already hold, so a
-            // cancel redraws the previous benchmark 1.
             if (SeriesCollectionGPUUsage[0].Values.Count > 0)
             {
                 SeriesCollectionGPUUsage[0].Values.Clear();
@@ -236,11 +238,12 @@ namespace TeamTelemetry_F1_2022
             lb_b1TempHAvg.Content = ("Avg: " + (T4avgSumH / benchmarkCounter1).ToString("0"));
             lb_b1TempHMin.Content = ("Min: " + (T4minH).ToString("0"));
 
-            // The axis spans both temperature series, with 10 above the highest and 20 below the
-            // lowest. For example, maxima 85 and 98 with minima 40 and 45 give 30 to 108.
-            // Benchmark 2 sets this same axis, so the last loaded benchmark decides the range.
-            chart_TempFan.AxisY[0].MaxValue = Math.Max(T4max, T4maxH) + 10;
-            chart_TempFan.AxisY[0].MinValue = Math.Min(T4min, T4minH) - 20;
+            // The axis spans the temperature series of both benchmarks, with 10 above the highest
+            // and 20 below the lowest. For example, maxima 85 and 98 with minima 40 and 45 give
+            // 30 to 108.
+            var temps = SeriesCollectionTempFan.SelectMany(s => s.Values.Cast<double>()).DefaultIfEmpty(0);
+            chart_TempFan.AxisY[0].MaxValue = temps.Max() + 10;
+            chart_TempFan.AxisY[0].MinValue = temps.Min() - 20;
             #endregion
         }
         /// <summary>
@@ -252,7 +255,7 @@ namespace TeamTelemetry_F1_2022
             var tempBenchmarkFile2 = new Microsoft.Win32.OpenFileDialog();
             tempBenchmarkFile2.Filter = "*.csv|*.csv";
 
-            var benchmarkDir = @"C:\%userprofile%\Player\AppData\Local\AMD\CN";
+            var benchmarkDir = Environment.ExpandEnvironmentVariables(@"%userprofile%\AppData\Local\AMD\CN");
             tempBenchmarkFile2.InitialDirectory = benchmarkDir;
             tempBenchmarkFile2.Filter = "*.csv|*.csv";
 
@@ -263,6 +266,10 @@ namespace TeamTelemetry_F1_2022
                 lb_benchmarkFile2.Content = (Convert.ToString(tempBenchmarkPath2));   //Speicherpfad+Dateiname
 
                 LoadBenchmark2(tempBenchmarkPath2);
+            }
+            else
+            {
+                return;
             }
 
             #region Reset 
@@ -432,9 +439,10 @@ namespace TeamTelemetry_F1_2022
             lb_b2TempHAvg.Content = ("Avg: " + (T2avgSumH / benchmarkCounter2).ToString("0"));
             lb_b2TempHMin.Content = ("Min: " + (T2minH).ToString("0"));
 
-            // Overwrites the range set by Click_LoadBench1, using only benchmark 2's temperatures.
-            chart_TempFan.AxisY[0].MaxValue = Math.Max(T2max, T2maxH) + 10;
-            chart_TempFan.AxisY[0].MinValue = Math.Min(T2min, T2minH) - 20;
+            // The same range as Click_LoadBench1 sets, over both benchmarks' temperatures.
+            var temps = SeriesCollectionTempFan.SelectMany(s => s.Values.Cast<double>()).DefaultIfEmpty(0);
+            chart_TempFan.AxisY[0].MaxValue = temps.Max() + 10;
+            chart_TempFan.AxisY[0].MinValue = temps.Min() - 20;
             #endregion
         }
         #endregion

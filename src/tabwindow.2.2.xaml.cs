@@ -129,6 +129,7 @@ namespace TeamTelemetry_F1_2022
             cmd_RivalSelection.ItemsSource = MainWindow.RivalNameItems;
             cmd_RivalSelection.DisplayMemberPath = "Name";
             cmd_RivalSelection.SelectedValuePath = "Idx";
+            Cmd_RivalSelection_Loaded(sender, e);
         }
 
         private void cmd_RivalLapSelection_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -213,8 +214,11 @@ namespace TeamTelemetry_F1_2022
                 LoadMeasurement(path);
 
             }
-            // The chart is rebuilt even when the dialog is cancelled, using whatever measurement
-            // was loaded last.
+            // A cancelled dialog leaves the chart as it is.
+            else
+            {
+                return;
+            }
             List<string> xLab = new List<string>();
             if (SeriesCollectionRivalComparison[0].Values.Count > 0) { SeriesCollectionRivalComparison[0].Values.Clear(); }
             for (int i = 0; i < laengeMessung1; i += 10)
@@ -241,6 +245,10 @@ namespace TeamTelemetry_F1_2022
                 LoadMeasurement(path);
 
             }
+            else
+            {
+                return;
+            }
             // Uses the same sampling as the personal load, but writes into series 1 and leaves the
             // x labels untouched.
             if (SeriesCollectionRivalComparison[1].Values.Count > 0) { SeriesCollectionRivalComparison[1].Values.Clear(); }
@@ -262,6 +270,11 @@ namespace TeamTelemetry_F1_2022
                 string filename = dlg.FileName;
                 string path = Path.Combine(MainWindow.pathMeasString, filename);
                 LoadMeasurement(path);
+            }
+            // A cancelled dialog writes no file.
+            else
+            {
+                return;
             }
             // The name is the date plus hour and minute. A second export within the same minute
             // reuses the name, and StreamWriter overwrites the earlier file.
