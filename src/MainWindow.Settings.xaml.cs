@@ -118,103 +118,103 @@ namespace TeamTelemetry_F1_2022
         //One list for both directions, so the writer and the reader never drift apart
         private static void SyncSettings(SettingsFile f, bool save)
         {
-            S(f, save, "pGIW", ref pGIW);
-            S(f, save, "toggleGIWButton", ref toggleGIWButton);
-            S(f, save, "pW1Race", ref pW1Race);
-            A(f, save, "pWidget", pWidget);
-            A(f, save, "widgetX", widgetX);
-            A(f, save, "widgetY", widgetY);
-            A(f, save, "widgetSize", widgetSize);
+            SyncSetting(f, save, "pGIW", ref pGIW);
+            SyncSetting(f, save, "toggleGIWButton", ref toggleGIWButton);
+            SyncSetting(f, save, "pW1Race", ref pW1Race);
+            SyncSetting(f, save, "pWidget", pWidget);
+            SyncSetting(f, save, "widgetX", widgetX);
+            SyncSetting(f, save, "widgetY", widgetY);
+            SyncSetting(f, save, "widgetSize", widgetSize);
 
-            S(f, save, "cycleInfoButton", ref cycleInfoButton);
-            S(f, save, "pW2_Interval", ref pW2_Interval);
-            S(f, save, "pW2_TyreWear", ref pW2_TyreWear);
-            S(f, save, "pW2_Penalty", ref pW2_Penalty);
-            S(f, save, "pW2_Stops", ref pW2_Stops);
-            S(f, save, "pW2_LastLapTimes", ref pW2_LastLapTimes);
-            S(f, save, "pW2_PositionOnly", ref pW2_PositionOnly);
-            S(f, save, "pW2_PositionChange", ref pW2_PositionChange);
-            S(f, save, "pW2_Logo", ref pW2_Logo);
-            S(f, save, "tyreWearMode", ref tyreWearMode);
-            S(f, save, "pDebugInfo", ref pDebugInfo);
-            S(f, save, "pClockOn", ref pClockOn);
-            S(f, save, "pTimeRemain", ref pTimeRemain);
-            S(f, save, "w2UpdateFreq", ref w2UpdateFreq);
-            S(f, save, "w4Layout", ref w4Layout);
-            S(f, save, "w4Opacity", ref w4Opacity);
+            SyncSetting(f, save, "cycleInfoButton", ref cycleInfoButton);
+            SyncSetting(f, save, "pW2_Interval", ref pW2_Interval);
+            SyncSetting(f, save, "pW2_TyreWear", ref pW2_TyreWear);
+            SyncSetting(f, save, "pW2_Penalty", ref pW2_Penalty);
+            SyncSetting(f, save, "pW2_Stops", ref pW2_Stops);
+            SyncSetting(f, save, "pW2_LastLapTimes", ref pW2_LastLapTimes);
+            SyncSetting(f, save, "pW2_PositionOnly", ref pW2_PositionOnly);
+            SyncSetting(f, save, "pW2_PositionChange", ref pW2_PositionChange);
+            SyncSetting(f, save, "pW2_Logo", ref pW2_Logo);
+            SyncSetting(f, save, "tyreWearMode", ref tyreWearMode);
+            SyncSetting(f, save, "pDebugInfo", ref pDebugInfo);
+            SyncSetting(f, save, "pClockOn", ref pClockOn);
+            SyncSetting(f, save, "pTimeRemain", ref pTimeRemain);
+            SyncSetting(f, save, "w2UpdateFreq", ref w2UpdateFreq);
+            SyncSetting(f, save, "w4Layout", ref w4Layout);
+            SyncSetting(f, save, "w4Opacity", ref w4Opacity);
 
-            S(f, save, "pTabW_statistics", ref pTabW_statistics);
-            S(f, save, "pTabW_track", ref pTabW_track);
-            S(f, save, "pTabW_Q", ref pTabW_Q);
-            S(f, save, "pTabW_Race", ref pTabW_Race);
-            S(f, save, "pTabW_Vehicle", ref pTabW_Vehicle);
-            S(f, save, "pTabW_Rival", ref pTabW_Rival);
-            S(f, save, "tabCycleButton", ref tabCycleButton);
-            S(f, save, "rivalNextButton", ref rivalNextButton);
-            S(f, save, "rivalPrevButton", ref rivalPrevButton);
+            SyncSetting(f, save, "pTabW_statistics", ref pTabW_statistics);
+            SyncSetting(f, save, "pTabW_track", ref pTabW_track);
+            SyncSetting(f, save, "pTabW_Q", ref pTabW_Q);
+            SyncSetting(f, save, "pTabW_Race", ref pTabW_Race);
+            SyncSetting(f, save, "pTabW_Vehicle", ref pTabW_Vehicle);
+            SyncSetting(f, save, "pTabW_Rival", ref pTabW_Rival);
+            SyncSetting(f, save, "tabCycleButton", ref tabCycleButton);
+            SyncSetting(f, save, "rivalNextButton", ref rivalNextButton);
+            SyncSetting(f, save, "rivalPrevButton", ref rivalPrevButton);
 
-            S(f, save, "pTakeOver", ref pTakeOver);
-            S(f, save, "driversName", ref driversName);
-            S(f, save, "driversNameLong", ref driversNameLong);
-            S(f, save, "driversAbrName", ref driversAbrName);
-            S(f, save, "driversCarName", ref driversCarName);
-            S(f, save, "driversTeamName", ref driversTeamName);
-            S(f, save, "teamLogoPath", ref teamLogoPath);
-            S(f, save, "pSpeed", ref pSpeed);
-            S(f, save, "pTakeColor", ref pTakeColor);
-            S(f, save, "pTakeColorTeammate", ref pTakeColorTeammate);
-            S(f, save, "pOverwriteTeamColor", ref pOverwriteTeamColor);
-            S(f, save, "teamColor", ref teamColor);
+            SyncSetting(f, save, "pTakeOver", ref pTakeOver);
+            SyncSetting(f, save, "driversName", ref driversName);
+            SyncSetting(f, save, "driversNameLong", ref driversNameLong);
+            SyncSetting(f, save, "driversAbrName", ref driversAbrName);
+            SyncSetting(f, save, "driversCarName", ref driversCarName);
+            SyncSetting(f, save, "driversTeamName", ref driversTeamName);
+            SyncSetting(f, save, "teamLogoPath", ref teamLogoPath);
+            SyncSetting(f, save, "pSpeed", ref pSpeed);
+            SyncSetting(f, save, "pTakeColor", ref pTakeColor);
+            SyncSetting(f, save, "pTakeColorTeammate", ref pTakeColorTeammate);
+            SyncSetting(f, save, "pOverwriteTeamColor", ref pOverwriteTeamColor);
+            SyncSetting(f, save, "teamColor", ref teamColor);
 
-            S(f, save, "fontPath", ref fontPath);
-            S(f, save, "pStatFontSize", ref pStatFontSize);
+            SyncSetting(f, save, "fontPath", ref fontPath);
+            SyncSetting(f, save, "pStatFontSize", ref pStatFontSize);
 
-            S(f, save, "pDatabase", ref pDatabase);
-            S(f, save, "pathDatabase", ref pathDatabase);
-            S(f, save, "pMeasurement", ref pMeasurement);
+            SyncSetting(f, save, "pDatabase", ref pDatabase);
+            SyncSetting(f, save, "pathDatabase", ref pathDatabase);
+            SyncSetting(f, save, "pMeasurement", ref pMeasurement);
 
-            S(f, save, "udpPort", ref udpPort);
-            S(f, save, "friendIds", ref friendIds);
-            S(f, save, "pHallUpload", ref pHallUpload);
-            S(f, save, "pOnlineDatabase", ref pOnlineDatabase);
-            S(f, save, "onlineFrequence", ref onlineFrequence);
-            S(f, save, "pCopyUDP1", ref pCopyUDP1);
-            S(f, save, "pCopyUDP2", ref pCopyUDP2);
-            S(f, save, "pCopyUDP2Fanalab", ref pCopyUDP2Fanalab);
-            S(f, save, "copyUDPAdress1", ref copyUDPAdress1);
-            S(f, save, "copyUDPAdress2", ref copyUDPAdress2);
-            S(f, save, "copyUDPAdress2Fanalab", ref copyUDPAdress2Fanalab);
-            S(f, save, "copyUDPPort1", ref copyUDPPort1);
-            S(f, save, "copyUDPPort2", ref copyUDPPort2);
-            S(f, save, "copyUDPPort2Fanalab", ref copyUDPPort2Fanalab);
-            S(f, save, "pStreamLabs", ref pStreamLabs);
-            S(f, save, "pJsonExport", ref pJsonExport);
-            S(f, save, "streamLabsCycle", ref streamLabsCycle);
+            SyncSetting(f, save, "udpPort", ref udpPort);
+            SyncSetting(f, save, "friendIds", ref friendIds);
+            SyncSetting(f, save, "pHallUpload", ref pHallUpload);
+            SyncSetting(f, save, "pOnlineDatabase", ref pOnlineDatabase);
+            SyncSetting(f, save, "onlineFrequence", ref onlineFrequence);
+            SyncSetting(f, save, "pCopyUDP1", ref pCopyUDP1);
+            SyncSetting(f, save, "pCopyUDP2", ref pCopyUDP2);
+            SyncSetting(f, save, "pCopyUDP2Fanalab", ref pCopyUDP2Fanalab);
+            SyncSetting(f, save, "copyUDPAdress1", ref copyUDPAdress1);
+            SyncSetting(f, save, "copyUDPAdress2", ref copyUDPAdress2);
+            SyncSetting(f, save, "copyUDPAdress2Fanalab", ref copyUDPAdress2Fanalab);
+            SyncSetting(f, save, "copyUDPPort1", ref copyUDPPort1);
+            SyncSetting(f, save, "copyUDPPort2", ref copyUDPPort2);
+            SyncSetting(f, save, "copyUDPPort2Fanalab", ref copyUDPPort2Fanalab);
+            SyncSetting(f, save, "pStreamLabs", ref pStreamLabs);
+            SyncSetting(f, save, "pJsonExport", ref pJsonExport);
+            SyncSetting(f, save, "streamLabsCycle", ref streamLabsCycle);
 
-            S(f, save, "pRacingHub", ref pRacingHub);
-            S(f, save, "pAutoSaveResult", ref pAutoSaveResult);
-            S(f, save, "racingHubKey", ref racingHubKey);
-            S(f, save, "racingHubUrl", ref racingHubUrl);
-            A(f, save, "racingHubUsers", racingHubUsers);
+            SyncSetting(f, save, "pRacingHub", ref pRacingHub);
+            SyncSetting(f, save, "pAutoSaveResult", ref pAutoSaveResult);
+            SyncSetting(f, save, "racingHubKey", ref racingHubKey);
+            SyncSetting(f, save, "racingHubUrl", ref racingHubUrl);
+            SyncSetting(f, save, "racingHubUsers", racingHubUsers);
 
-            S(f, save, "pRename", ref pRename);
-            A(f, save, "multiNames", multiNames);
-            A(f, save, "multiNamesLong", multiNamesLong);
-            S(f, save, "multiNameFilter", ref multiNameFilter);
-            S(f, save, "multiCreator", ref multiCreator);
-            S(f, save, "pFetchAutomatic", ref pFetchAutomatic);
+            SyncSetting(f, save, "pRename", ref pRename);
+            SyncSetting(f, save, "multiNames", multiNames);
+            SyncSetting(f, save, "multiNamesLong", multiNamesLong);
+            SyncSetting(f, save, "multiNameFilter", ref multiNameFilter);
+            SyncSetting(f, save, "multiCreator", ref multiCreator);
+            SyncSetting(f, save, "pFetchAutomatic", ref pFetchAutomatic);
 
-            S(f, save, "sessionIdName", ref sessionIdName);
+            SyncSetting(f, save, "sessionIdName", ref sessionIdName);
         }
 
-        private static void S(SettingsFile f, bool save, string key, ref bool v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
-        private static void S(SettingsFile f, bool save, string key, ref int v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
-        private static void S(SettingsFile f, bool save, string key, ref uint v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
-        private static void S(SettingsFile f, bool save, string key, ref double v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
-        private static void S(SettingsFile f, bool save, string key, ref string v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
-        private static void A(SettingsFile f, bool save, string key, bool[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
-        private static void A(SettingsFile f, bool save, string key, int[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
-        private static void A(SettingsFile f, bool save, string key, double[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
-        private static void A(SettingsFile f, bool save, string key, string[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, ref bool v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, ref int v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, ref uint v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, ref double v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, ref string v) { if (save) f.Set(key, v); else v = f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, bool[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, int[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, double[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
+        private static void SyncSetting(SettingsFile f, bool save, string key, string[] v) { if (save) f.Set(key, v); else f.Get(key, v); }
     }
 }

@@ -12,7 +12,7 @@ namespace TeamTelemetry_F1_2022
     {
         //Team server: users, friend best, hall of fame, online database, multiplayer names
         public static List<int> userIds = new List<int>();
-        public static string multiSessionId = "";    //session ID chosen in Preferences (saved in pathMeas2)
+        public static string multiSessionId = "";    //session ID chosen in Preferences (saved in pathMultiplayerSessionID)
         private static DispatcherTimer? onlineTimer;
         private static double[]? friendBest;
         private static int friendBestTrack = -1;
@@ -85,9 +85,9 @@ namespace TeamTelemetry_F1_2022
         {
             if (!pFetchAutomatic || pOffline) return;
             string sessionId = multiSessionId;
-            if (sessionId == "" && File.Exists(pathMeas2))
+            if (sessionId == "" && File.Exists(pathMultiplayerSessionID))
             {
-                sessionId = File.ReadAllLines(pathMeas2).Select(l => l.Trim()).LastOrDefault(l => l != "") ?? "";
+                sessionId = File.ReadAllLines(pathMultiplayerSessionID).Select(l => l.Trim()).LastOrDefault(l => l != "") ?? "";
             }
             if (sessionId == "") return;
             string cs = connString;

@@ -28,7 +28,7 @@ namespace TeamTelemetry_F1_2022
         public static string pathTracks = "";
         public static string pathDatabase = "";
         public static string pathStreamLabs = "";
-        public static string pathMeas2 = "";
+        public static string pathMultiplayerSessionID = "";
         public static string telemetryCareerSeasonIDTable = "";
         public static string telemetryDirectory2021 = "";
         public static string debugfile = "";

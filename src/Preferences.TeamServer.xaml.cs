@@ -200,7 +200,7 @@ namespace TeamTelemetry_F1_2022
             if (sessionId == "") return;
             if (!ReadSessionIds().Contains(sessionId))
             {
-                File.AppendAllLines(MainWindow.pathMeas2, new[] { sessionId });
+                File.AppendAllLines(MainWindow.pathMultiplayerSessionID, new[] { sessionId });
             }
             cmb_MultiPlayerSessionID.ItemsSource = ReadSessionIds();
             cmb_MultiPlayerSessionID.SelectedItem = sessionId;
@@ -208,8 +208,8 @@ namespace TeamTelemetry_F1_2022
 
         private static List<string> ReadSessionIds()
         {
-            if (!File.Exists(MainWindow.pathMeas2)) return new List<string>();
-            return File.ReadAllLines(MainWindow.pathMeas2).Select(l => l.Trim()).Where(l => l != "").Distinct().ToList();
+            if (!File.Exists(MainWindow.pathMultiplayerSessionID)) return new List<string>();
+            return File.ReadAllLines(MainWindow.pathMultiplayerSessionID).Select(l => l.Trim()).Where(l => l != "").Distinct().ToList();
         }
 
         private void PChk_AutoRename_Checked(object sender, RoutedEventArgs e) => MainWindow.pFetchAutomatic = true;

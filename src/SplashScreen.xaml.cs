@@ -60,7 +60,7 @@ namespace TeamTelemetry_F1_2022
                 MainWindow.pathTracks = MainWindow.telemetryDirectory + @"\Tracks";
                 MainWindow.pathDatabase = MainWindow.telemetryDirectory + @"\Database";
                 MainWindow.pathStreamLabs = MainWindow.telemetryDirectory + @"\StreamLabs";
-                MainWindow.pathMeas2 = System.IO.Path.Combine(MainWindow.telemetryDirectory, "MultiplayerSessionID.csv");
+                MainWindow.pathMultiplayerSessionID = System.IO.Path.Combine(MainWindow.telemetryDirectory, "MultiplayerSessionID.csv");
                 MainWindow.telemetryCareerSeasonIDTable = MainWindow.telemetryDirectory + @"\CareerSeasonIDTable.csv";
                 MainWindow.telemetryDirectory2021 = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + @"\TeamTelemetry_2021";
 
@@ -126,9 +126,9 @@ namespace TeamTelemetry_F1_2022
                 MainWindow.SimpleDebugTextIgnore(System.DateTime.Now.ToString() + ": TeamTelemetry started - Version " + MainWindow.teamtelemetry_version + " ============");
 
                 //Create MultiplayerSessionID.csv, if doesn't exist
-                if (!System.IO.File.Exists(MainWindow.pathMeas2))
+                if (!System.IO.File.Exists(MainWindow.pathMultiplayerSessionID))
                 {
-                    using (System.IO.File.Create(MainWindow.pathMeas2))
+                    using (System.IO.File.Create(MainWindow.pathMultiplayerSessionID))
                     {
                     }
                 }

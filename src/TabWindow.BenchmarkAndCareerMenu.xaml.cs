@@ -458,17 +458,17 @@ namespace TeamTelemetry_F1_2022
         }
         private void MenuItem_ShowSeason(object sender, RoutedEventArgs e)
         {
-            string wsid = "";
+            string filterValue = "";
             string sqlCom = "";
             // Each pass replaces sqlCom, so with several rows selected, only the last one's
             // SeasonId reaches CareerDatabaseLoad.
             foreach (CareerHistory session in selectedCareerItems)
             {
                 // Doubling single quotes escapes them inside the SQL string literal.
-                wsid = session.SeasonId.ToString().Replace("'", "''");
+                filterValue = session.SeasonId.ToString().Replace("'", "''");
                 MainWindow.Datenbank_Laden();
                 MainWindow.sqlite_cmd = MainWindow.sqlite_conn.CreateCommand();
-                sqlCom = "SELECT * FROM Career WHERE SeasonId = '" + wsid + "' ORDER BY Date DESC;";
+                sqlCom = "SELECT * FROM Career WHERE SeasonId = '" + filterValue + "' ORDER BY Date DESC;";
                 Console.WriteLine(sqlCom);
                 MainWindow.sqlite_cmd.CommandText = sqlCom;
                 MainWindow.sqlite_cmd.ExecuteNonQuery();
@@ -477,16 +477,16 @@ namespace TeamTelemetry_F1_2022
         }
         private void MenuItem_ShowTrack(object sender, RoutedEventArgs e)
         {
-            string wsid = "";
+            string filterValue = "";
             string sqlCom = "";
             // As in MenuItem_ShowSeason, only the last selected row's Track decides the filter
             // that is loaded.
             foreach (CareerHistory session in selectedCareerItems)
             {
-                wsid = session.Track.ToString().Replace("'", "''");
+                filterValue = session.Track.Replace("'", "''");
                 MainWindow.Datenbank_Laden();
                 MainWindow.sqlite_cmd = MainWindow.sqlite_conn.CreateCommand();
-                sqlCom = "SELECT * FROM Career WHERE Track = '" + wsid + "' ORDER BY Date DESC;";
+                sqlCom = "SELECT * FROM Career WHERE Track = '" + filterValue + "' ORDER BY Date DESC;";
                 Console.WriteLine(sqlCom);
                 MainWindow.sqlite_cmd.CommandText = sqlCom;
                 MainWindow.sqlite_cmd.ExecuteNonQuery();
@@ -495,16 +495,16 @@ namespace TeamTelemetry_F1_2022
         }
         private void MenuItem_ShowWeekend(object sender, RoutedEventArgs e)
         {
-            string wsid = "";
+            string filterValue = "";
             string sqlCom = "";
             // As in MenuItem_ShowSeason, only the last selected row's WeekEndId decides the filter
             // that is loaded.
             foreach (CareerHistory session in selectedCareerItems)
             {
-                wsid = session.WeekEndId.ToString().Replace("'", "''");
+                filterValue = session.WeekEndId.ToString().Replace("'", "''");
                 MainWindow.Datenbank_Laden();
                 MainWindow.sqlite_cmd = MainWindow.sqlite_conn.CreateCommand();
-                sqlCom = "SELECT * FROM Career WHERE WeekEndId = '" + wsid + "' ORDER BY Date DESC;";
+                sqlCom = "SELECT * FROM Career WHERE WeekEndId = '" + filterValue + "' ORDER BY Date DESC;";
                 Console.WriteLine(sqlCom);
                 MainWindow.sqlite_cmd.CommandText = sqlCom;
                 MainWindow.sqlite_cmd.ExecuteNonQuery();
@@ -513,7 +513,7 @@ namespace TeamTelemetry_F1_2022
         }
         private void MenuItem_DeleteEntry(object sender, RoutedEventArgs e)
         {
-            string wsid = "";
+            string filterValue = "";
             var tempResult = MessageBox.Show("Do you really want to delete these items?", "Question", MessageBoxButton.YesNo, MessageBoxImage.Question);
             // Any answer other than No deletes. With Yes and No as the only buttons, that means
             // Yes.
@@ -521,14 +521,14 @@ namespace TeamTelemetry_F1_2022
             {
                 foreach (CareerHistory session in selectedCareerItems)
                 {
-                    wsid = session.Id.ToString();
-                    Console.WriteLine("DELETE FROM Career WHERE Date = '" + wsid + "';");
+                    filterValue = session.Id.ToString();
+                    Console.WriteLine("DELETE FROM Career WHERE Date = '" + filterValue + "';");
                     MainWindow.Datenbank_Laden();
                     MainWindow.sqlite_cmd = MainWindow.sqlite_conn.CreateCommand();
                     // Rows are matched on the Date column, using the entry's Id as the parameter
                     // value. Every row whose Date equals it is removed.
                     MainWindow.sqlite_cmd.CommandText = "DELETE FROM Career WHERE Date = @date;";
-                    MainWindow.sqlite_cmd.Parameters.AddWithValue("@date", wsid);
+                    MainWindow.sqlite_cmd.Parameters.AddWithValue("@date", filterValue);
                     MainWindow.sqlite_cmd.ExecuteNonQuery();
                 }
             }

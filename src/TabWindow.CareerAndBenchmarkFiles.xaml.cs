@@ -260,9 +260,9 @@ namespace TeamTelemetry_F1_2022
                         double tyreWearFrontRight = MainWindow.sqlite_datareader.GetDouble(18);
                         double tyreWearRearLeft = MainWindow.sqlite_datareader.GetDouble(19);
                         double tyreWearRearRight = MainWindow.sqlite_datareader.GetDouble(20);
-                        double tyreWearFrontLeftMedium = MainWindow.sqlite_datareader.GetDouble(21);
-                        double tyreWearFrontRightMedium = MainWindow.sqlite_datareader.GetDouble(22);
-                        double tyreWearRearLeftMedium = MainWindow.sqlite_datareader.GetDouble(23);
+                        double tyreWearSoftAvrg = MainWindow.sqlite_datareader.GetDouble(21);
+                        double tyreWearMediumAvrg = MainWindow.sqlite_datareader.GetDouble(22);
+                        double tyreWearHardAvrg = MainWindow.sqlite_datareader.GetDouble(23);
                         double driverFuel = MainWindow.sqlite_datareader.GetDouble(25);
                         double driverFastestLap = MainWindow.sqlite_datareader.GetDouble(29);
 
@@ -298,30 +298,30 @@ namespace TeamTelemetry_F1_2022
                         }
 
                         //E_Online_Gaming_Verification
-                        int str53int = -1;
+                        int online = -1;
                         // Column 53 may be missing or hold null in older rows. Then the value
                         // stays -1 and the row shows "n.a." instead of aborting the load.
                         try
                         {
-                            str53int = MainWindow.sqlite_datareader.GetInt16(53);
+                            online = MainWindow.sqlite_datareader.GetInt16(53);
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine("str53int: " + ex.Message);
+                            Console.WriteLine("online: " + ex.Message);
                         }
-                        String oNl = "";
+                        String networkGame = "";
 
-                        if (str53int == 1)
+                        if (online == 1)
                         {
-                            oNl = "Online";
+                            networkGame = "Online";
                         }
-                        else if (str53int == -1)
+                        else if (online == -1)
                         {
-                            oNl = "n.a.";
+                            networkGame = "n.a.";
                         }
                         else
                         {
-                            oNl = "Offline";
+                            networkGame = "Offline";
                         }
 
                         // Wins, podiums, best result, starts, retirement counts and penalty time
@@ -402,10 +402,10 @@ namespace TeamTelemetry_F1_2022
                             DriverNumPitStops = driverNumPitStops,
                             DriverPoints = driverPoints,
                             DriverStatus = driverStatus,
-                            TyreWearSoft = Math.Round(tyreWearFrontLeftMedium, 2),
-                            TyreWearMedium = Math.Round(tyreWearFrontRightMedium, 2),
-                            TyreWearHard = Math.Round(tyreWearRearLeftMedium, 2),
-                            NetworkGame = oNl,
+                            TyreWearSoft = Math.Round(tyreWearSoftAvrg, 2),
+                            TyreWearMedium = Math.Round(tyreWearMediumAvrg, 2),
+                            TyreWearHard = Math.Round(tyreWearHardAvrg, 2),
+                            NetworkGame = networkGame,
                             DriverOvertakes = driverOvertakes,
                             DriverLaps = driverLaps,
                             DriverFuel = Math.Round(driverFuel, 2)
@@ -558,12 +558,12 @@ namespace TeamTelemetry_F1_2022
             Console.WriteLine("Measurement path: {0}", filename);
 
             //Only store the column number once
-            int column_miningGPU = -1;
-            int column_miningGPUPower = -1;
-            int column_miningCPUUsage = -1;
-            int column_miningFPS = -1;
-            int column_miningGPUTemp = -1;
-            int column_miningGPUTempHotspot = -1;
+            int column_GPUUsage = -1;
+            int column_GPUPower = -1;
+            int column_CPUUsage = -1;
+            int column_FPS = -1;
+            int column_GPUTemp = -1;
+            int column_GPUTempHotspot = -1;
 
             //Data
             try
@@ -578,27 +578,27 @@ namespace TeamTelemetry_F1_2022
                     {
                         if (splits[i] == "GPU UTIL" || splits[i] == "GPU-AUSLASTUNG")
                         {
-                            column_miningGPU = i;
+                            column_GPUUsage = i;
                         }
                         if (splits[i] == "GPU PWR" || splits[i] == "GPU-LEISTUNG")
                         {
-                            column_miningGPUPower = i;
+                            column_GPUPower = i;
                         }
                         if (splits[i] == "CPU UTIL" || splits[i] == "CPU-AUSLASTUNG")
                         {
-                            column_miningCPUUsage = i;
+                            column_CPUUsage = i;
                         }
                         if (splits[i] == "FPS")
                         {
-                            column_miningFPS = i;
+                            column_FPS = i;
                         }
                         if (splits[i] == "GPU TEMP" || splits[i] == "GPU-TEMP.")
                         {
-                            column_miningGPUTemp = i;
+                            column_GPUTemp = i;
                         }
                         if (splits[i] == "GPU Hotspot" || splits[i] == "GPU-Hotspot")
                         {
-                            column_miningGPUTempHotspot = i;
+                            column_GPUTempHotspot = i;
                         }
                     }
 
@@ -622,29 +622,29 @@ namespace TeamTelemetry_F1_2022
                         // reports it while keeping the rows already stored.
                         splits = o.Split(',');
 
-                        if (column_miningGPU >= 0)
+                        if (column_GPUUsage >= 0)
                         {
-                            mB1_GPU[benchmarkCounter1] = double.Parse(splits[column_miningGPU], CultureInfo.InvariantCulture);
+                            mB1_GPU[benchmarkCounter1] = double.Parse(splits[column_GPUUsage], CultureInfo.InvariantCulture);
                         }
-                        if (column_miningGPUPower >= 0)
+                        if (column_GPUPower >= 0)
                         {
-                            mB1_GPUPower[benchmarkCounter1] = double.Parse(splits[column_miningGPUPower], CultureInfo.InvariantCulture);
+                            mB1_GPUPower[benchmarkCounter1] = double.Parse(splits[column_GPUPower], CultureInfo.InvariantCulture);
                         }
-                        if (column_miningCPUUsage >= 0)
+                        if (column_CPUUsage >= 0)
                         {
-                            mB1_CPUUsage[benchmarkCounter1] = double.Parse(splits[column_miningCPUUsage], CultureInfo.InvariantCulture);
+                            mB1_CPUUsage[benchmarkCounter1] = double.Parse(splits[column_CPUUsage], CultureInfo.InvariantCulture);
                         }
-                        if (column_miningFPS >= 0)
+                        if (column_FPS >= 0)
                         {
-                            mB1_FPS[benchmarkCounter1] = double.Parse(splits[column_miningFPS], CultureInfo.InvariantCulture);
+                            mB1_FPS[benchmarkCounter1] = double.Parse(splits[column_FPS], CultureInfo.InvariantCulture);
                         }
-                        if (column_miningGPUTemp >= 0)
+                        if (column_GPUTemp >= 0)
                         {
-                            mB1_GPUTemp[benchmarkCounter1] = double.Parse(splits[column_miningGPUTemp], CultureInfo.InvariantCulture);
+                            mB1_GPUTemp[benchmarkCounter1] = double.Parse(splits[column_GPUTemp], CultureInfo.InvariantCulture);
                         }
-                        if (column_miningGPUTempHotspot >= 0)
+                        if (column_GPUTempHotspot >= 0)
                         {
-                            mB1_GPUTempH[benchmarkCounter1] = double.Parse(splits[column_miningGPUTempHotspot], CultureInfo.InvariantCulture);
+                            mB1_GPUTempH[benchmarkCounter1] = double.Parse(splits[column_GPUTempHotspot], CultureInfo.InvariantCulture);
                         }
 
                         benchmarkCounter1++;
@@ -669,12 +669,12 @@ namespace TeamTelemetry_F1_2022
             Console.WriteLine("Measurement path: {0}", filename);
 
             //Only store the column number once
-            int column_miningGPU = -1;
-            int column_miningGPUPower = -1;
-            int column_miningCPUUsage = -1;
-            int column_miningFPS = -1;
-            int column_miningGPUTemp = -1;
-            int column_miningGPUTempHotspot = -1;
+            int column_GPUUsage = -1;
+            int column_GPUPower = -1;
+            int column_CPUUsage = -1;
+            int column_FPS = -1;
+            int column_GPUTemp = -1;
+            int column_GPUTempHotspot = -1;
 
             //Data
             using (StreamReader s = new StreamReader(filename))
@@ -686,27 +686,27 @@ namespace TeamTelemetry_F1_2022
                 {
                     if (splits[i] == "GPU UTIL" || splits[i] == "GPU-AUSLASTUNG")
                     {
-                        column_miningGPU = i;
+                        column_GPUUsage = i;
                     }
                     if (splits[i] == "GPU PWR" || splits[i] == "GPU-LEISTUNG")
                     {
-                        column_miningGPUPower = i;
+                        column_GPUPower = i;
                     }
                     if (splits[i] == "CPU UTIL" || splits[i] == "CPU-AUSLASTUNG")
                     {
-                        column_miningCPUUsage = i;
+                        column_CPUUsage = i;
                     }
                     if (splits[i] == "FPS")
                     {
-                        column_miningFPS = i;
+                        column_FPS = i;
                     }
                     if (splits[i] == "GPU TEMP" || splits[i] == "GPU-TEMP.")
                     {
-                        column_miningGPUTemp = i;
+                        column_GPUTemp = i;
                     }
                     if (splits[i] == "GPU Hotspot" || splits[i] == "GPU-Hotspot")
                     {
-                        column_miningGPUTempHotspot = i;
+                        column_GPUTempHotspot = i;
                     }
                 }
 
@@ -728,29 +728,29 @@ namespace TeamTelemetry_F1_2022
 
                     splits = o.Split(',');
 
-                    if (column_miningGPU >= 0)
+                    if (column_GPUUsage >= 0)
                     {
-                        mB2_GPU[benchmarkCounter2] = double.Parse(splits[column_miningGPU], CultureInfo.InvariantCulture);
+                        mB2_GPU[benchmarkCounter2] = double.Parse(splits[column_GPUUsage], CultureInfo.InvariantCulture);
                     }
-                    if (column_miningGPUPower >= 0)
+                    if (column_GPUPower >= 0)
                     {
-                        mB2_GPUPower[benchmarkCounter2] = double.Parse(splits[column_miningGPUPower], CultureInfo.InvariantCulture);
+                        mB2_GPUPower[benchmarkCounter2] = double.Parse(splits[column_GPUPower], CultureInfo.InvariantCulture);
                     }
-                    if (column_miningCPUUsage >= 0)
+                    if (column_CPUUsage >= 0)
                     {
-                        mB2_CPUUsage[benchmarkCounter2] = double.Parse(splits[column_miningCPUUsage], CultureInfo.InvariantCulture);
+                        mB2_CPUUsage[benchmarkCounter2] = double.Parse(splits[column_CPUUsage], CultureInfo.InvariantCulture);
                     }
-                    if (column_miningFPS >= 0)
+                    if (column_FPS >= 0)
                     {
-                        mB2_FPS[benchmarkCounter2] = double.Parse(splits[column_miningFPS], CultureInfo.InvariantCulture);
+                        mB2_FPS[benchmarkCounter2] = double.Parse(splits[column_FPS], CultureInfo.InvariantCulture);
                     }
-                    if (column_miningGPUTemp >= 0)
+                    if (column_GPUTemp >= 0)
                     {
-                        mB2_GPUTemp[benchmarkCounter2] = double.Parse(splits[column_miningGPUTemp], CultureInfo.InvariantCulture);
+                        mB2_GPUTemp[benchmarkCounter2] = double.Parse(splits[column_GPUTemp], CultureInfo.InvariantCulture);
                     }
-                    if (column_miningGPUTempHotspot >= 0)
+                    if (column_GPUTempHotspot >= 0)
                     {
-                        mB2_GPUTempH[benchmarkCounter2] = double.Parse(splits[column_miningGPUTempHotspot], CultureInfo.InvariantCulture);
+                        mB2_GPUTempH[benchmarkCounter2] = double.Parse(splits[column_GPUTempHotspot], CultureInfo.InvariantCulture);
                     }
 
                     benchmarkCounter2++;

@@ -67,7 +67,7 @@ namespace TeamTelemetry_F1_2022
         #endregion
 
         // Tyre pressures are written with one decimal.
-        public const string V = "0.0";
+        public const string TyrePressureFormat = "0.0";
 
         // Lap length in metres of the last PrepareOptimizer run, also the sample count of the grid.
         public static int distance;

@@ -532,13 +532,13 @@ namespace TeamTelemetry_F1_2022
                                                                                                                    outputFile.WriteLine(str);
                 str = "Front Brake Bias;" +              str_brakeBias + MainWindow.brakeBias[(int)MainWindow.m_playerCarIndex].ToString();
                                                                                                                    outputFile.WriteLine(str);
-                str = "Front Right Tyre Pressure;" +     str_FRP + MainWindow.frontRightTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(V);
+                str = "Front Right Tyre Pressure;" +     str_FRP + MainWindow.frontRightTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(TyrePressureFormat);
                                                                                                                    outputFile.WriteLine(str);
-                str = "Front Left Tyre Pressure;" +      str_FLP + MainWindow.frontLeftTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(V);
+                str = "Front Left Tyre Pressure;" +      str_FLP + MainWindow.frontLeftTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(TyrePressureFormat);
                                                                                                                    outputFile.WriteLine(str);
-                str = "Rear Right Tyre Pressure;" +      str_RRP + MainWindow.rearRightTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(V);
+                str = "Rear Right Tyre Pressure;" +      str_RRP + MainWindow.rearRightTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(TyrePressureFormat);
                                                                                                                    outputFile.WriteLine(str);
-                str = "Rear Left Tyre Pressure;" +       str_RLP + MainWindow.rearLeftTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(V);
+                str = "Rear Left Tyre Pressure;" +       str_RLP + MainWindow.rearLeftTyrePressure[(int)MainWindow.m_playerCarIndex].ToString(TyrePressureFormat);
                                                                                                                    outputFile.WriteLine(str);
                 str = "Ballast;" +                       str_ballast + MainWindow.ballast[(int)MainWindow.m_playerCarIndex].ToString();
                                                                                                                    outputFile.WriteLine(str);

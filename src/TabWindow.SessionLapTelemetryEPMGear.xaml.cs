@@ -97,8 +97,7 @@ namespace TeamTelemetry_F1_2022
             {
                 double[] p = MathNet.Numerics.Fit.Polynomial(xValueFit, yValueFit, 5);
 
-                double bestTyreTemp = 0;
-                double bestTyreTempTime = 0;
+                double bestFittedLoad = 0;
 
                 // The curve is sampled every 0.2 degrees from the first to the last filled bin, so
                 // it is never extrapolated beyond the data; endTemp itself is excluded because the
@@ -111,12 +110,12 @@ namespace TeamTelemetry_F1_2022
 
                     // The peak only replaces the running best when the fitted load is above zero,
                     // so a curve that stays at or below 0 g finds no best temperature.
-                    if (x > bestTyreTempTime)
+                    if (x > bestFittedLoad)
                     {
                         // The peak offset is truncated to a whole degree; a peak at offset 17.8 is
                         // reported as tempStart + 17.
                         index = (int)i;
-                        bestTyreTempTime = x;
+                        bestFittedLoad = x;
                     }
                     
                     SeriesCollectionTelemetryEPMGear[6].Values.Add(new ScatterPoint(
