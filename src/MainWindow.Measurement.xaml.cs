@@ -21,7 +21,7 @@ namespace TeamTelemetry_F1_2022
             {
                 if (measurementFile == null)
                 {
-                    string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + mTrack[(int)m_trackId] + ".csv";
+                    string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + mTrack[m_trackId] + ".csv";
                     measurementFile = new MeasurementFile(Path.Combine(pathMeasString, fileName));
                     SimpleDebugText("Measurement started: " + fileName);
                 }

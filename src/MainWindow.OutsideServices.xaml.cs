@@ -51,7 +51,7 @@ namespace TeamTelemetry_F1_2022
         {
             List<ResultEntry> results = CollectResults();
             if (results.Count == 0) return;
-            string track = mTrack[(int)m_trackId];
+            string track = mTrack[m_trackId];
             string session = mSession2[m_sessionType];
             try
             {
@@ -72,7 +72,7 @@ namespace TeamTelemetry_F1_2022
             if (results.Count == 0) return 0;
             await new RacingHubClient(racingHubUrl, racingHubKey).SendResultsAsync(new RacingHubResults
             {
-                Track = mTrack[(int)m_trackId],
+                Track = mTrack[m_trackId],
                 Session = mSession2[m_sessionType],
                 Date = DateTime.Now.ToString("s"),
                 Results = results

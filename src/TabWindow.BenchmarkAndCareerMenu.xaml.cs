@@ -41,7 +41,7 @@ namespace TeamTelemetry_F1_2022
                 // second argument unchanged when that is rooted. So this is simply the selected
                 // file's path.
                 string tempBenchmarkPath1 = Path.Combine(benchmarkDir, tempBenchmarkName1);
-                lb_benchmarkFile1.Content = (Convert.ToString(tempBenchmarkPath1));   //Speicherpfad+Dateiname
+                lb_benchmarkFile1.Content = tempBenchmarkPath1;   //Speicherpfad+Dateiname
 
                 LoadBenchmark1(tempBenchmarkPath1);
             }
@@ -263,7 +263,7 @@ namespace TeamTelemetry_F1_2022
             {
                 string tempBenchmarkName2 = tempBenchmarkFile2.FileName;
                 string tempBenchmarkPath2 = Path.Combine(benchmarkDir, tempBenchmarkName2);
-                lb_benchmarkFile2.Content = (Convert.ToString(tempBenchmarkPath2));   //Speicherpfad+Dateiname
+                lb_benchmarkFile2.Content = tempBenchmarkPath2;   //Speicherpfad+Dateiname
 
                 LoadBenchmark2(tempBenchmarkPath2);
             }
@@ -559,7 +559,7 @@ namespace TeamTelemetry_F1_2022
                         Console.WriteLine("{0}:{1}", strings[0], strings[1]);
                         if (!MainWindow.CareerSessionIdTable.ContainsKey(strings[0]))
                         {
-                            MainWindow.CareerSessionIdTable.Add(strings[0].ToString(), strings[1].ToString());
+                            MainWindow.CareerSessionIdTable.Add(strings[0], strings[1]);
                         }
                     }
                     sr.Close();

@@ -365,22 +365,22 @@ namespace TeamTelemetry_F1_2022
 
                         //SeriesCollection for first and second diagram
                         if (trackTemp > 0)
-                        SeriesCollectionCareerHistory[0].Values.Add(Convert.ToDouble(trackTemp));
+                        SeriesCollectionCareerHistory[0].Values.Add(trackTemp);
 
                         if (tyreWearRearLeft > 0)
-                        SeriesCollectionCareerHistory[1].Values.Add(Convert.ToDouble(tyreWearRearLeft));
+                        SeriesCollectionCareerHistory[1].Values.Add(tyreWearRearLeft);
 
                         if (airTemp > 0)
-                        SeriesCollectionCareerHistory[2].Values.Add(Convert.ToDouble(airTemp));
+                        SeriesCollectionCareerHistory[2].Values.Add(airTemp);
 
                         if (tyreWearFrontLeft > 0)
-                        SeriesCollectionCareerHistory[3].Values.Add(Convert.ToDouble(tyreWearFrontLeft));
+                        SeriesCollectionCareerHistory[3].Values.Add(tyreWearFrontLeft);
 
                         if (tyreWearRearRight > 0)
-                        SeriesCollectionCareerHistory[4].Values.Add(Convert.ToDouble(tyreWearRearRight));
+                        SeriesCollectionCareerHistory[4].Values.Add(tyreWearRearRight);
 
                         if (tyreWearFrontRight > 0)
-                        SeriesCollectionCareerHistory[5].Values.Add(Convert.ToDouble(tyreWearFrontRight));
+                        SeriesCollectionCareerHistory[5].Values.Add(tyreWearFrontRight);
 
                         //Add to data candidates
                         careerHistoryData.Add(new CareerHistory

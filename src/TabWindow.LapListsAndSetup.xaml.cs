@@ -194,8 +194,8 @@ namespace TeamTelemetry_F1_2022
             // previous value.
             if (int.TryParse(tb_TyreWearThresTabWindow.Text, out t_tyreWear))
             {
-                MainWindow.tyreThres1 = Convert.ToInt32(t_tyreWear);
-                MainWindow.tyreThresTabWindow = Convert.ToInt32(t_tyreWear);
+                MainWindow.tyreThres1 = t_tyreWear;
+                MainWindow.tyreThresTabWindow = t_tyreWear;
             }
         }
 

@@ -54,17 +54,17 @@ namespace TeamTelemetry_F1_2022
                 // The series are emptied before refilling. Without this, each update would append
                 // another copy of the forecast to the charts.
                 if (SeriesCollectionRacePrepWeatherInfo1[0].Values.Count > 0)
-                    ((IList)SeriesCollectionRacePrepWeatherInfo1[0].Values).Clear();
+                    SeriesCollectionRacePrepWeatherInfo1[0].Values.Clear();
                 if (SeriesCollectionRacePrepWeatherInfo1[1].Values.Count > 0)
-                    ((IList)SeriesCollectionRacePrepWeatherInfo1[1].Values).Clear();
+                    SeriesCollectionRacePrepWeatherInfo1[1].Values.Clear();
                 if (SeriesCollectionRacePrepWeatherInfo2[0].Values.Count > 0)
-                    ((IList)SeriesCollectionRacePrepWeatherInfo2[0].Values).Clear();
+                    SeriesCollectionRacePrepWeatherInfo2[0].Values.Clear();
                 if (SeriesCollectionRace2PrepWeatherInfo1[0].Values.Count > 0)
-                    ((IList)SeriesCollectionRace2PrepWeatherInfo1[0].Values).Clear();
+                    SeriesCollectionRace2PrepWeatherInfo1[0].Values.Clear();
                 if (SeriesCollectionRace2PrepWeatherInfo1[1].Values.Count > 0)
-                    ((IList)SeriesCollectionRace2PrepWeatherInfo1[1].Values).Clear();
+                    SeriesCollectionRace2PrepWeatherInfo1[1].Values.Clear();
                 if (SeriesCollectionRace2PrepWeatherInfo2[0].Values.Count > 0)
-                    ((IList)SeriesCollectionRace2PrepWeatherInfo2[0].Values).Clear();
+                    SeriesCollectionRace2PrepWeatherInfo2[0].Values.Clear();
 
                 // Race1 weather
                 if (MainWindow.sprintRace == true)
@@ -86,9 +86,9 @@ namespace TeamTelemetry_F1_2022
                     if (MainWindow.m_weatherForecastSample[i].m_sessionType == 10)
                         if (iTemp < 9)
                         {
-                            ((IList)SeriesCollectionRacePrepWeatherInfo1[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
-                            ((IList)SeriesCollectionRacePrepWeatherInfo1[1].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
-                            ((IList)SeriesCollectionRacePrepWeatherInfo2[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
+                            SeriesCollectionRacePrepWeatherInfo1[0].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
+                            SeriesCollectionRacePrepWeatherInfo1[1].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
+                            SeriesCollectionRacePrepWeatherInfo2[0].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
                             LabelsRaceWeather[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
                             iTemp++;
                             // This clamps iTemp at 9, so it never goes past the last label index
@@ -218,9 +218,9 @@ namespace TeamTelemetry_F1_2022
                     if (MainWindow.m_weatherForecastSample[i].m_sessionType == 11)
                         if (iTemp < 9)
                         {
-                            ((IList)SeriesCollectionRace2PrepWeatherInfo1[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
-                            ((IList)SeriesCollectionRace2PrepWeatherInfo1[1].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
-                            ((IList)SeriesCollectionRace2PrepWeatherInfo2[0].Values).Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
+                            SeriesCollectionRace2PrepWeatherInfo1[0].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_trackTemperature); // Temperature 
+                            SeriesCollectionRace2PrepWeatherInfo1[1].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_airTemperature); // Temperature 
+                            SeriesCollectionRace2PrepWeatherInfo2[0].Values.Add((double)MainWindow.m_weatherForecastSample[i].m_rainPercentage); // Rainpercentage
                             // The second chart pair has its own labels, so the first pass's
                             // offsets and the histograms' LabelsX stay as they are.
                             LabelsRace2Weather[iTemp] = MainWindow.m_weatherForecastSample[i].m_timeOffset.ToString();
@@ -492,7 +492,7 @@ namespace TeamTelemetry_F1_2022
                     else
                         output = (MainWindow.m_car_topSpeedF1[i] * 0.621371).ToString("##0");
                     // TT Driver Table Info
-                    topSpeedInfoTable.Add(new TopSpeed { DriverPos = i, DriverName = MainWindow.driverName[(int)MainWindow.m_driverIdAbr[i]], topSpeed = output, topSpeedSort = MainWindow.m_car_topSpeedF1[i] });
+                    topSpeedInfoTable.Add(new TopSpeed { DriverPos = i, DriverName = MainWindow.driverName[MainWindow.m_driverIdAbr[i]], topSpeed = output, topSpeedSort = MainWindow.m_car_topSpeedF1[i] });
                 }
             }   
             else
@@ -508,7 +508,7 @@ namespace TeamTelemetry_F1_2022
                     else
                         output = (MainWindow.m_car_topSpeed[i] * 0.621371).ToString("##0");
                     // TT Driver Table Info
-                    topSpeedInfoTable.Add(new TopSpeed { DriverPos = i, DriverName = MainWindow.driverName[(int)MainWindow.m_driverIdAbr[i]], topSpeed = output, topSpeedSort = MainWindow.m_car_topSpeed[i] });
+                    topSpeedInfoTable.Add(new TopSpeed { DriverPos = i, DriverName = MainWindow.driverName[MainWindow.m_driverIdAbr[i]], topSpeed = output, topSpeedSort = MainWindow.m_car_topSpeed[i] });
                 }            
             }
 

@@ -50,8 +50,8 @@ namespace TeamTelemetry_F1_2022
                         }
 
                         SeriesCollectionTelemetryEPMGear[posGraph].Values.Add(new ScatterPoint(
-                        System.Convert.ToDouble(xDataValues[i]),
-                        System.Convert.ToDouble(yDataValues[i])));
+                        xDataValues[i],
+                        yDataValues[i]));
                     }
                 }
             }
@@ -80,7 +80,7 @@ namespace TeamTelemetry_F1_2022
 
                     SeriesCollectionTelemetryEPMGear[5].Values.Add(new ScatterPoint(
                     System.Convert.ToDouble(tempStart + i),
-                    System.Convert.ToDouble(tempMaxValuesY[tempStart + i])));
+                    tempMaxValuesY[tempStart + i]));
 
                     // The fit runs on these offsets, so the polynomial is in offset units and
                     // tempStart must be added back wherever a fitted point is drawn or reported.
@@ -119,8 +119,8 @@ namespace TeamTelemetry_F1_2022
                     }
                     
                     SeriesCollectionTelemetryEPMGear[6].Values.Add(new ScatterPoint(
-                    System.Convert.ToDouble(tempStart + i),
-                    System.Convert.ToDouble(x)));
+                    tempStart + i,
+                    x));
                 }
             }
 
@@ -177,8 +177,8 @@ namespace TeamTelemetry_F1_2022
                         }
 
                         SeriesCollectionTelemetryEPMGear[posGraph].Values.Add(new ScatterPoint(
-                        System.Convert.ToDouble(xDataValues[i]),
-                        System.Convert.ToDouble(yDataValues[i])));
+                        xDataValues[i],
+                        yDataValues[i]));
                     }
                 }
             }
@@ -232,50 +232,50 @@ namespace TeamTelemetry_F1_2022
                     if (mR_gear[i] == 1)
                     {
                         SeriesCollectionTelemetryEPMGear[0].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 2)
                     {
                         SeriesCollectionTelemetryEPMGear[1].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 3)
                     {
                         SeriesCollectionTelemetryEPMGear[2].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 4)
                     {
                         SeriesCollectionTelemetryEPMGear[3].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 5)
                     {
                         SeriesCollectionTelemetryEPMGear[4].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 6)
                     {
                         SeriesCollectionTelemetryEPMGear[5].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 7)
                     {
                         SeriesCollectionTelemetryEPMGear[6].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                     if (mR_gear[i] == 8)
                     {
                         SeriesCollectionTelemetryEPMGear[7].Values.Add(new ScatterPoint(
-                            System.Convert.ToDouble(mR_veh[i]),
-                            System.Convert.ToDouble(mR_engine[i])));
+                            mR_veh[i],
+                            mR_engine[i]));
                     }
                 }
             }
@@ -287,7 +287,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Surface Temperature FL";
                 // Surface and inner temperature views for the same corner share series slot 0 to
                 // 3, so only one of them can be shown at a time.
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceFL, mR_gGes, start_Temp, range_Temp, 0).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceFL, mR_gGes, start_Temp, range_Temp, 0) + " °C";
             }
             else if (telemetryScenariosSelection2 == 2)
             {
@@ -295,7 +295,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Surface Temperature FR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceFR, mR_gGes, start_Temp, range_Temp, 1).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceFR, mR_gGes, start_Temp, range_Temp, 1) + " °C";
             }
             else if (telemetryScenariosSelection2 == 3)
             {
@@ -303,7 +303,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Surface Temperature RL";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceRL, mR_gGes, start_Temp, range_Temp, 2).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceRL, mR_gGes, start_Temp, range_Temp, 2) + " °C";
             }
             else if (telemetryScenariosSelection2 == 4)
             {
@@ -311,7 +311,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Surface Temperature RR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceRR, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempSurfaceRR, mR_gGes, start_Temp, range_Temp, 3) + " °C";
             }
             else if (telemetryScenariosSelection2 == 5)
             {
@@ -319,7 +319,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Inner Temperature FL";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerFL, mR_gGes, start_Temp, range_Temp, 0).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerFL, mR_gGes, start_Temp, range_Temp, 0) + " °C";
             }
             else if (telemetryScenariosSelection2 == 6)
             {
@@ -327,7 +327,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Inner Temperature FR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerFR, mR_gGes, start_Temp, range_Temp, 1).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerFR, mR_gGes, start_Temp, range_Temp, 1) + " °C";
             }
             else if (telemetryScenariosSelection2 == 7)
             {
@@ -335,7 +335,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Inner Temperature RL";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerRL, mR_gGes, start_Temp, range_Temp, 2).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerRL, mR_gGes, start_Temp, range_Temp, 2) + " °C";
             }
             else if (telemetryScenariosSelection2 == 8)
             {
@@ -343,7 +343,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Inner Temperature RR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerRR, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatter(mR_tempInnerRR, mR_gGes, start_Temp, range_Temp, 3) + " °C";
             }
             else if (telemetryScenariosSelection2 == 9)
             {
@@ -357,7 +357,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Pressure FL";
                 // All four pressure views draw into series 3, and the label set from the return
                 // value is overwritten straight away, so no optimum is shown for pressure.
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureFL, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureFL, mR_gGes, start_Temp, range_Temp, 3) + " °C";
                 lb_tyreTempBest.Content = "";
             }
             else if (telemetryScenariosSelection2 == 10)
@@ -369,7 +369,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Pressure FR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureFR, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureFR, mR_gGes, start_Temp, range_Temp, 3) + " °C";
                 lb_tyreTempBest.Content = "";
             }
             else if (telemetryScenariosSelection2 == 11)
@@ -381,7 +381,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Pressure RL";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureRL, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureRL, mR_gGes, start_Temp, range_Temp, 3) + " °C";
                 lb_tyreTempBest.Content = "";
             }
             else if (telemetryScenariosSelection2 == 12)
@@ -393,7 +393,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetryEPMGear.AxisY[0].MaxValue = 8;
                 myTelemetryEPMGear.AxisY[0].Title = "g";
                 myTelemetryEPMGear.AxisX[0].Title = "Tyre Pressure RR";
-                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureRR, mR_gGes, start_Temp, range_Temp, 3).ToString() + " °C";
+                lb_tyreTempBest.Content = "Best Tyre Temperature at: " + drawScatterP(mR_tyrePressureRR, mR_gGes, start_Temp, range_Temp, 3) + " °C";
                 lb_tyreTempBest.Content = "";
             }
         }

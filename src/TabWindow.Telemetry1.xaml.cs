@@ -82,10 +82,10 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Suspension in mm";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_susRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_susRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_susFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_susFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_susRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_susRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_susFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_susFR[i]);
                     suspAgg = suspAgg + mR_susRL[i];
                     suspAgg = suspAgg + mR_susRR[i];
                     suspAgg = suspAgg + mR_susFL[i];
@@ -125,10 +125,10 @@ namespace TeamTelemetry_F1_2022
                 tyreSurTMin = 200;
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_tempSurfaceRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_tempSurfaceRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_tempSurfaceFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_tempSurfaceFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_tempSurfaceRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_tempSurfaceRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_tempSurfaceFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_tempSurfaceFR[i]);
 
                     tyreSurTMax = Math.Max(tyreSurTMax, mR_tempSurfaceRL[i]);
                     tyreSurTMax = Math.Max(tyreSurTMax, mR_tempSurfaceRR[i]);
@@ -174,10 +174,10 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Inner Tyre Temp in °C";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_tempInnerRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_tempInnerRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_tempInnerFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_tempInnerFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_tempInnerRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_tempInnerRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_tempInnerFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_tempInnerFR[i]);
 
                     tyreInnerTMax = Math.Max(tyreInnerTMax, mR_tempInnerRL[i]);
                     tyreInnerTMax = Math.Max(tyreInnerTMax, mR_tempInnerRR[i]);
@@ -218,10 +218,10 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Brake Temp in °C";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_brakeRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_brakeRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_brakeFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_brakeFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_brakeRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_brakeRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_brakeFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_brakeFR[i]);
                     brakeAgg = brakeAgg + mR_brakeRL[i];
                     brakeAgg = brakeAgg + mR_brakeRR[i];
                     brakeAgg = brakeAgg + mR_brakeFL[i];
@@ -274,10 +274,10 @@ namespace TeamTelemetry_F1_2022
                     {
                         if (mR_wheelSlipFL[i] < -0.10 || mR_wheelSlipFR[i] < -0.10) { brakeWSFrontC++; }
                     }
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_wheelSlipRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_wheelSlipRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_wheelSlipFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_wheelSlipFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_wheelSlipRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_wheelSlipRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_wheelSlipFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_wheelSlipFR[i]);
                     brakeAgg = brakeAgg + mR_wheelSlipRL[i];
                     brakeAgg = brakeAgg + mR_wheelSlipRR[i];
                     brakeAgg = brakeAgg + mR_wheelSlipFL[i];
@@ -322,10 +322,10 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Wheel Speed";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_wheelSpeedRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_wheelSpeedRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_wheelSpeedFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_wheelSpeedFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_wheelSpeedRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_wheelSpeedRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_wheelSpeedFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_wheelSpeedFR[i]);
                     suspAgg = suspAgg + mR_wheelSpeedRL[i];
                     suspAgg = suspAgg + mR_wheelSpeedRR[i];
                     suspAgg = suspAgg + mR_wheelSpeedFL[i];
@@ -364,7 +364,7 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Lap Time";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_Lap_t[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_Lap_t[i]);
                     suspMax = Math.Max(suspMax, mR_Lap_t[i]);
                     // There is no zero filter here, so a reading of 0 sets the minimum to 0.
                     suspMin = Math.Min(suspMin, mR_Lap_t[i]);
@@ -395,10 +395,10 @@ namespace TeamTelemetry_F1_2022
                 myTelemetry1.AxisY[0].Title = "Tyre pressures in PSI";
                 for (int i=1; i<distance; i++)
                 {
-                    SeriesCollectionTelemetry1[0].Values.Add((double)mR_tyrePressureRL[i]);
-                    SeriesCollectionTelemetry1[1].Values.Add((double)mR_tyrePressureRR[i]);
-                    SeriesCollectionTelemetry1[2].Values.Add((double)mR_tyrePressureFL[i]);
-                    SeriesCollectionTelemetry1[3].Values.Add((double)mR_tyrePressureFR[i]);
+                    SeriesCollectionTelemetry1[0].Values.Add(mR_tyrePressureRL[i]);
+                    SeriesCollectionTelemetry1[1].Values.Add(mR_tyrePressureRR[i]);
+                    SeriesCollectionTelemetry1[2].Values.Add(mR_tyrePressureFL[i]);
+                    SeriesCollectionTelemetry1[3].Values.Add(mR_tyrePressureFR[i]);
 
                     tyreSurTMax = Math.Max(tyreSurTMax, mR_tyrePressureRL[i]);
                     tyreSurTMax = Math.Max(tyreSurTMax, mR_tyrePressureRR[i]);
