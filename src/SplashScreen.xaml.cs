@@ -86,9 +86,7 @@ namespace TeamTelemetry_F1_2022
                     // Create a file to write to.
                     using (System.IO.StreamWriter sw = System.IO.File.CreateText(MainWindow.debugfile))
                     {
-                        string Line;
-                        Line = System.DateTime.Now.ToString() + ": TeamTelemetry started (1st Start) - Version " + MainWindow.teamtelemetry_version;
-                        sw.WriteLine(Line);
+                        sw.WriteLine(System.DateTime.Now.ToString() + ": TeamTelemetry started (1st Start) - Version " + MainWindow.teamtelemetry_version);
                     }
                 }
 

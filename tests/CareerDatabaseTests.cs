@@ -76,7 +76,7 @@ public class CareerDatabaseTests : IDisposable
         using SQLiteConnection again = CareerDatabase.Open(file); // reopening keeps the rows
         Assert.False(File.Exists(Path.Combine(file, CareerDatabase.DefaultFileName)));
 
-        // the given SQL compares the integer columns with text literals and text parameters
+        // the career view's SQL compares the integer columns with text literals and text parameters
         static int Count(SQLiteDataReader r) { int n = 0; while (r.Read()) n++; r.Close(); return n; }
         Assert.Equal(2, Count(Query(again, "SELECT * FROM Career WHERE SeasonId = '3000000001' ORDER BY Date DESC;")));
         Assert.Equal(1, Count(Query(again, "SELECT * FROM Career WHERE WeekEndId = '56' ORDER BY Date DESC;")));

@@ -28,7 +28,7 @@ namespace TeamTelemetry_F1_2022.Classes
                 {
                     ip = Array.Find(Dns.GetHostAddresses(toAddress), a => a.AddressFamily == AddressFamily.InterNetwork);
                 }
-                if (ip != null && toPort > 0 && toPort <= 65535 && !(toPort == receivePort && IsThisMachine(ip))) target = new IPEndPoint(ip, toPort).Serialize();
+                if (ip != null && toPort > 0 && toPort <= IPEndPoint.MaxPort && !(toPort == receivePort && IsThisMachine(ip))) target = new IPEndPoint(ip, toPort).Serialize();
             }
             if (target != null) client.Client.SendTo(data.AsSpan(0, length), SocketFlags.None, target);
         }

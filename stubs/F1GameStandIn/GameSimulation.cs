@@ -96,7 +96,7 @@ namespace F1GameStandIn
                 {
                     // five start lights one second apart, lights out at 0
                     for (int lights = 1; lights <= 5; lights++)
-                        if (Math.Abs(t - (lights - 6)) < dt / 2) { int nl = lights; events.Add(Event(t, frame, "STLG", w => w.U8(0, nl))); }
+                        if (Math.Abs(t - (lights - 6)) < dt / 2) events.Add(Event(t, frame, "STLG", w => w.U8(0, lights)));
                     if (Math.Abs(t) < dt / 2) events.Add(Event(t, frame, "LGOT", w => { }));
                 }
                 for (int c = 0; c < n; c++)
@@ -107,8 +107,7 @@ namespace F1GameStandIn
                     {
                         LapScenario lap = laps[cur[c].LapsDone];
                         cur[c].Speed = lap.TopSpeed;
-                        int car = c;
-                        events.Add(Event(t, frame, "SPTP", w => { w.U8(0, car); w.F32(1, lap.TopSpeed); }));
+                        events.Add(Event(t, frame, "SPTP", w => { w.U8(0, c); w.F32(1, lap.TopSpeed); }));
                     }
                     if (cur[c].LapsDone > prev[c].LapsDone)
                     {
@@ -116,13 +115,12 @@ namespace F1GameStandIn
                         if (!done.Invalid && (fastest == 0 || done.Time < fastest))
                         {
                             fastest = done.Time;
-                            int car = c;
-                            events.Add(Event(t, frame, "FTLP", w => { w.U8(0, car); w.F32(1, done.Time); }));
+                            events.Add(Event(t, frame, "FTLP", w => { w.U8(0, c); w.F32(1, done.Time); }));
                         }
                     }
                 }
                 if (race && !chequered && cur.Any(x => x.Finished)) { chequered = true; events.Add(Event(t, frame, "CHQF", w => { })); }
-                foreach (var bp in s.Buttons.Where(b => b.Time > t - dt && b.Time <= t)) { uint st = bp.Status; events.Add(Event(t, frame, "BUTN", w => w.U32(0, st))); }
+                foreach (var bp in s.Buttons.Where(b => b.Time > t - dt && b.Time <= t)) events.Add(Event(t, frame, "BUTN", w => w.U32(0, bp.Status)));
                 foreach (var e in events) yield return (t, e);
 
                 yield return (t, Motion(t, frame, cur, prev, dt));
